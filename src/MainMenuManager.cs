@@ -1,0 +1,212 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ChartboostSDK;
+
+public class MainMenuManager : UIScreen {
+
+
+    public GameObject LanguageSelectionMenu;
+
+    public LanguageMenuConfig[] LanguagesMenu;
+
+
+    public Image LanguageIcon;
+    public Text LanguageName;
+
+
+    void Start()
+    {
+        Singleton<GoogleAnalyticsManager>.Instance.ReportEnterScreenEvent("game_MainMenu");
+        
+        Time.timeScale = 1;
+
+        #region Language Selection
+        // Each case sets both the I2 language name and a LanguageIDs value for the icon. These
+        // values do not follow SystemLanguage order, e.g. Spanish is 0 and English is 1.
+        SystemLanguage deviceLanguage = Application.systemLanguage;
+
+        string deviceLanguageToString = string.Empty;
+
+        int defaultLanguageButtonIndex = 0;
+
+        switch (deviceLanguage)
+        {
+            case SystemLanguage.English:
+                deviceLanguageToString = LanguageIDs.English.ToString();
+                defaultLanguageButtonIndex = 1;
+                break;
+
+            case SystemLanguage.Spanish:
+                deviceLanguageToString = LanguageIDs.Spanish.ToString();
+                defaultLanguageButtonIndex = 0;
+                break;
+
+            case SystemLanguage.French:
+                deviceLanguageToString = LanguageIDs.French.ToString();
+                defaultLanguageButtonIndex = 3;
+                break;
+
+            case SystemLanguage.Italian:
+                deviceLanguageToString = LanguageIDs.Italian.ToString();
+                defaultLanguageButtonIndex = 4;
+                break;
+
+            case SystemLanguage.Portuguese:
+                deviceLanguageToString = LanguageIDs.Portuguese.ToString();
+                defaultLanguageButtonIndex = 5;
+                break;
+
+            case SystemLanguage.Chinese:
+                deviceLanguageToString = LanguageIDs.Chinese.ToString();
+                defaultLanguageButtonIndex = 6;
+                break;
+
+            case SystemLanguage.German:
+                deviceLanguageToString = LanguageIDs.German.ToString();
+                defaultLanguageButtonIndex = 7;
+                break;
+
+            case SystemLanguage.Swedish:
+                deviceLanguageToString = LanguageIDs.Swedish.ToString();
+                defaultLanguageButtonIndex = 8;
+                break;
+            case SystemLanguage.Polish:
+                deviceLanguageToString = LanguageIDs.Polish.ToString();
+                defaultLanguageButtonIndex = 9;
+                break;
+
+            case SystemLanguage.Turkish:
+                deviceLanguageToString = LanguageIDs.Turkish.ToString();
+                defaultLanguageButtonIndex = 10;
+                break;
+
+            case SystemLanguage.Russian:
+                deviceLanguageToString = LanguageIDs.Russian.ToString();
+                defaultLanguageButtonIndex = 11;
+                break;
+
+            case SystemLanguage.Indonesian:
+                deviceLanguageToString = LanguageIDs.Indonesian.ToString();
+                defaultLanguageButtonIndex = 12;
+                break;
+
+            case SystemLanguage.Dutch:
+                deviceLanguageToString = LanguageIDs.Dutch.ToString();
+                defaultLanguageButtonIndex = 13;
+                break;
+
+            //English as Default
+            default:
+                deviceLanguageToString = LanguageIDs.English.ToString();
+                defaultLanguageButtonIndex = 1;
+                break;
+        }
+
+
+        // The name must match a language in the I2 sources, so it comes from the LanguageIDs enum
+        // name.
+        I2.Loc.LocalizationManager.CurrentLanguage = deviceLanguageToString;
+
+        UpdateLanguageInfo(defaultLanguageButtonIndex);
+        #endregion
+
+        #region Audio/Sound
+        ToggleMusicButtons(Singleton<MusicManager>.Instance.IsMuted);
+        ToggleSoundButtons(Singleton<SfxManager>.Instance.IsMuted);
+
+        bool menuMusicActive = true;
+        AudioSource backgroundMusic = null;
+        // Menu music left under MusicManager by an earlier visit is reused, so it is not
+        // duplicated or restarted.
+        foreach (Transform child in Singleton<MusicManager>.Instance.transform)
+        {
+            if(child.tag == "MenuMusic")
+            {
+                menuMusicActive = false;
+                backgroundMusic = child.GetComponent<AudioSource>();
+                break;
+            } 
+        }
+        if (menuMusicActive)
+        {
+            // Moves the scene's music under MusicManager so the next menu visit can find it by its
+            // tag.
+            SceneMusic.transform.parent = Singleton<MusicManager>.Instance.transform;
+            SceneMusic.gameObject.SetActive(true);
+            backgroundMusic = SceneMusic;
+        }
+        
+        Singleton<MusicManager>.Instance.Play(backgroundMusic);
+        #endregion
+
+        // Clears any pending "go to next patient" state, so the selection screen opens on its
+        // list.
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 1);
+
+    }
+
+    public void OnPressedMoreGames(Button button)
+    {
+        ToggleEffect(SparklesEffect, button, true);
+
+        Chartboost.showMoreApps(ChartboostSDK.CBLocation.MainMenu);
+    }
+
+    public void OnPressedLanguageMenu()
+    {
+        LanguageSelectionMenu.SetActive(!LanguageSelectionMenu.activeSelf);
+    }
+
+    public void OnSelectLanguage(int languageID)
+    {
+        UpdateLanguageInfo(languageID);
+        // Only stores the choice and updates the icon. It does not set CurrentLanguage, and Start
+        // ignores this stored value.
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.Language, languageID);
+        Singleton<ProfileManager>.Instance.SaveData();
+
+        LanguageSelectionMenu.SetActive(false);
+    }
+
+
+    private void UpdateLanguageInfo(int languageID)
+    {
+        int languagesAmount = LanguagesMenu.Length;
+
+        LanguageIDs languageIDValue = (LanguageIDs)languageID;
+
+        for (int i = 0; i < languagesAmount; i++)
+        {
+            // No loop break, so when entries share a language, the last match wins. With no match,
+            // the icon and name stay unchanged.
+            if(LanguagesMenu[i].Language == languageIDValue)
+            {
+                LanguageIcon.sprite = LanguagesMenu[i].LanguageIcon;
+                LanguageName.text = LanguagesMenu[i].LanguageName;
+            }
+        }
+    }
+
+
+
+    public void OnPressedDeleteProfile()
+    {
+            Singleton<ProfileManager>.Instance.ResetData();
+    }
+
+    protected override void OnBackButtonPressed()
+    {
+        Application.Quit();
+    }
+}
+
+
+
+[System.Serializable]
+public class LanguageMenuConfig
+{
+    
+    public LanguageIDs Language;
+    public Sprite LanguageIcon;
+    public string LanguageName;
+}
