@@ -80,6 +80,50 @@ public enum ToolType
     ToolMAX,
 }
 
+/// <summary>
+/// Scene build indices of the levels and menus; LevelConfigManager casts Application.loadedLevel to
+/// it.
+/// </summary>
+public enum GameplaySceneIDs
+{
+    Level01 = 1,
+    Level02,
+    Level03,
+    Level04,
+    Level05,
+    MainMenu = 6,
+    LevelSelection = 7
+}
+
+public enum Achievements
+{
+    CompleteLevels,
+    GetStars1,
+    GetStars2,
+    HealBruises,
+    HealOrgans
+}
+
+/// <summary>
+/// Numbered from 0 without gaps, since EffectPoolManager casts indices to it.
+/// </summary>
+public enum EffectId
+{
+    WoundHealed,
+    WoundHealFail,
+    TutorialIndicator
+}
+
+/// <summary>
+/// Rising with depth: BodyPartManager pushes a layer only when the next one is deeper.
+/// </summary>
+public enum BodyLayerTypeId
+{
+    OutBody,
+    InsideBody,
+    InsideOrgan
+}
+
 public enum UISceneIDs
 {
     Intro,
@@ -98,8 +142,9 @@ public enum WoundTypeId
     Fat = 1,
     Burn = 2,
     WoundHealed = 3,
+    BandageHIVHands = 4,
     /// <summary>
-    /// Values skip 4 and 6; casts from raw integers can produce undeclared values.
+    /// Values skip 6; casts from raw integers can produce undeclared values.
     /// </summary>
     WoundBloodVessel = 5,
     WoundSmallOpen = 7,

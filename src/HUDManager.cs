@@ -251,7 +251,7 @@ public class HUDManager : Singleton<HUDManager>
 
     public void OnPressedBackButton()
     {
-        PauseManager.OnPressedPause();
+        PauseManager.OnPressedPause(null);
     }
 
     /// <summary>
@@ -440,6 +440,22 @@ public class HUDManager : Singleton<HUDManager>
     public void ToggleFeedback(bool toggle)
     {
         FailFeedback.gameObject.SetActive(toggle);
+    }
+
+    /// <summary>
+    /// At the sparkle animation's end: hides the effect and raises OnSparkleEffectFinishedEvent.
+    /// </summary>
+    public void ToggleSparkleEffect()
+    {
+        ToggleSparkleEffect(null, false);
+    }
+
+    /// <summary>
+    /// Starts the effect on the pressed button.
+    /// </summary>
+    public void ToggleSparkleEffect(Button button)
+    {
+        ToggleSparkleEffect(button, true);
     }
 
     public void ToggleSparkleEffect(Button button, bool enable)

@@ -70,7 +70,7 @@ public class InGameUIScreen : MonoBehaviour
         _waitingForEffectEnd = false;
         Singleton<HUDManager>.Instance.OnSparkleEffectFinishedEvent -= OnDoPressedGoToLevelSelection;
 
-        Application.LoadLevel((int)Scene.LevelMap);
+        Application.LoadLevel((int)UISceneIDs.LevelSelection);
     }
 
     public void OnPressedGoToMainMenu(Button buttonPressed)
@@ -99,7 +99,7 @@ public class InGameUIScreen : MonoBehaviour
         _waitingForEffectEnd = false;
         Singleton<HUDManager>.Instance.OnSparkleEffectFinishedEvent -= OnDoPressedGoToMainMenu;
 
-        Application.LoadLevel((int)Scene.MainMenu);
+        Application.LoadLevel((int)UISceneIDs.MainMenu);
     }
 
     /// <summary>

@@ -202,7 +202,7 @@ public class Tool : MonoBehaviour
             effectPosition.x += 0.5f;
             effectPosition.y += 0.5f;
 
-            Singleton<EffectManager>.Instance.PlayEffect(EffectId.WoundHealFail, effectPosition);
+            Singleton<EffectManager>.Instance.PlayEffect(EffectId.WoundHealFail, effectPosition, Vector3.one);
             Singleton<GameLogic>.Instance.Player.OnDamageInflicted(HRMToDecreaseOnDamage);
             _timeUntilDamage = secondsToInflictDamage;
         }

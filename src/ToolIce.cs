@@ -38,6 +38,7 @@ public class ToolIce : Tool
 	{
 		// Check which wounds it can heal case by case (layer, bodypart and tool type all must match)
 		if (woundToHeal.woundType == WoundTypeId.Burn
+			|| woundToHeal.woundType == WoundTypeId.Bruise
 			|| woundToHeal.woundType == WoundTypeId.BandageHIVHands
 			|| woundToHeal.woundType == WoundTypeId.WoundSmallOpenSwollen)
 		{

@@ -455,8 +455,8 @@ public class TutorialManager : MonoBehaviour
 		if (_currentTutorial.WoundsInTutorial.Length > 0)
 		{
 			BodyLayer layer = Singleton<BodyMapManager>.Instance.CurrentBodyPart.CurrentActiveLayer;
-			// Called without the flag, which limits interaction to the wounds of this step.
-			layer.UpdateWoundsInteractionState(_currentTutorial.WoundsInTutorial);
+			// Passing false limits interaction to the wounds of this step.
+			layer.UpdateWoundsInteractionState(_currentTutorial.WoundsInTutorial, false);
 		}
 	}
 }

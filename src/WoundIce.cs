@@ -10,8 +10,8 @@ public class WoundIce : Wound
     {
         base.OnCurrentStateHealed(toolHealedBy);
 
-        /*WoundBruises now can have no sprite of its own, and will just instatly go heal*/
-        if (woundType == WoundTypeId.WoundBruises || woundType == WoundTypeId.Burn)
+        /*Bruise now can have no sprite of its own, and will just instatly go heal*/
+        if (woundType == WoundTypeId.Bruise || woundType == WoundTypeId.Burn)
         {
             if (_spriteRenderers.Length > 0)
             {        
@@ -23,7 +23,7 @@ public class WoundIce : Wound
             }
 
 			// Counts bruises only, not burns. The counter stops once the achievement is complete.
-			if(woundType == WoundTypeId.WoundBruises && !Singleton<AchievementManager>.Instance.IsAchievementCompleted(Achievements.HealBruises)){
+			if(woundType == WoundTypeId.Bruise && !Singleton<AchievementManager>.Instance.IsAchievementCompleted(Achievements.HealBruises)){
 				/* Compute the progress and set the achievement healbruises*/
 				int totalhealedBruises = Singleton<ProfileManager>.Instance.GetData(ProfileData.TotalHealedBruises);
 				totalhealedBruises ++;

@@ -33,7 +33,7 @@ public class WoundNeedle : Wound
     {
         // Any wound type other than large open uses the medium stitch, so a needle on another
         // state still gets a medium stitch.
-        StitchTypeId    idStitch = woundType == WoundTypeId.WoundLargeOpen ? StitchTypeId.StitchLargeWound : StitchTypeId.StitchMedWound;
+        StitchTypeId    idStitch = woundType == WoundTypeId.WoundLargeOpen ? StitchTypeId.StitchLarge : StitchTypeId.StitchMed;
         GameObject      stitchObj = WoundStitchPoolManager.Instance.spawn(idStitch);
 
         // When the pool returns nothing, no stitch is placed and the count does not grow.
