@@ -28,6 +28,7 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and setting, for a new run in the same process.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in Scene().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             _objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _scenes.Clear(); Errors.Clear();
             _pendingLoad = null; _pendingAsync = null;
             Time.timeScale = 1; Time.realtimeSinceStartup = 0; Time.unscaledDeltaTime = 0;
