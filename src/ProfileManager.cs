@@ -94,8 +94,9 @@ public class ProfileManager : Singleton<ProfileManager> {
     /// </summary>
     public void ResetData() {
         Debug.Log("ProfileManager: profile deleted!");
-        // Wipes every PlayerPrefs key, not only ours. In-memory values stay until LoadData runs.
+        // Wipes every PlayerPrefs key, not only ours, then reloads the defaults into memory.
         PlayerPrefs.DeleteAll();
+        LoadData();
     }
 
     /// <summary>
