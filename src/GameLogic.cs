@@ -101,6 +101,7 @@ public class GameLogic : Singleton<GameLogic>
 		
 	public void OnLevelContinue()
 	{
+		HasLevelEnded = false;
 		LevelConfigManager.Instance.OnLevelContinue();
 		_player.OnLevelContinue();
 	}

@@ -169,12 +169,12 @@ public class GameOverManager : InGameUIScreen
         
         
 
-        // Any request error keeps the continue button hidden.
+        // Any request error, or a continue already used, keeps the continue button hidden.
         if (www.error != null)
         {
             //continue button stays hidden since we are not connected
         }
-        else
+        else if (Singleton<GameLogic>.Instance.Player.CanUseAdrenaline())
         {
             this.AdrenalineMenu.gameObject.SetActive(true);
              AdrenalineMenu.interactable = true;
