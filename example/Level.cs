@@ -55,6 +55,8 @@ namespace Example
             HUDManager hud = Hud(bodyMap);
             player.pauseManager = hud.PauseManager;
 
+            if (level == 1) levelConfig.TutorialManager = Tutorial.Build(bodyMap);
+
         }
 
         // Pools ==================================================================

@@ -1,0 +1,115 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TutorialTests : LevelTest
+{
+    void Shows(string term)
+    {
+        Assert.Equal("Tutorial/" + term, Text("TutorialText"));
+        Assert.True(LevelConfigManager.Instance.IsShowingTutorial());
+    }
+
+    static bool Usable(string tool) { return Find("Btn_" + tool).GetComponent<Button>().enabled; }
+
+    [Fact]
+    public void LevelOnesTutorialStepsThroughEachKindAndCondition()
+    {
+        ToLevel(1, false);
+        Shows("SelectArm");
+        Assert.False(Find("Btn_Chest").GetComponent<Button>().interactable);
+        Run("click Btn_Arm", "wait 1");
+
+        Shows("UseIce");
+        Assert.True(Usable("ToolIce"));
+        Assert.False(Usable("ToolLaser"));
+        Assert.NotNull(Find("TutorialIndicator"));
+        Assert.NotNull(Find("EffectTutorialIndicator1") ?? Find("EffectTutorialIndicator2") ?? Find("EffectTutorialIndicator3"));
+        Assert.False(Find("Burn").GetComponent<Collider2D>().enabled);
+        Use("ToolIce", -6, -2, 2);
+        Run("wait 1");
+        Assert.True(Find("Burn").GetComponent<Collider2D>().enabled);
+        Assert.True(Usable("ToolLaser"));
+        Assert.False(ToolManager.Instance.ToolIce.gameObject.activeSelf);
+
+        Shows("TryLaser");
+        Run("click Btn_ToolLaser", "touch -5 0.5", "wait 3.2", "release");
+        Assert.True(int.Parse(Text("HRMValue")) <= 90);
+        Assert.Null(WoundAt(-5, 0.5f));
+        Use("ToolLaser", -2, -2);
+        Run("wait 0.5");
+
+        Shows("PickATool");
+        Run("click Btn_ToolLaser", "wait 0.5");
+        Shows("DrainFat");
+        Assert.True(ToolManager.Instance.ToolLaser.gameObject.activeSelf);
+        Use("ToolLaser", 0, -2);
+        Use("ToolSuction", 2, -2, 3);
+        Run("wait 0.5");
+
+        Shows("PullTheSplinter");
+        Run("click Btn_ToolForceps", "touch 4 -2", "move 0 1.8", "wait 0.5");
+        Assert.False(LevelConfigManager.Instance.IsShowingTutorial());
+        Run("release", "wait 1.5");
+        Assert.Equal(WoundTypeId.WoundMedOpenInfected, TypeAt(4, -2));
+        Assert.Null(Find("TutorialText"));
+
+        Use("ToolSuction", 4, -2, 3);
+        Stitch(4, -2);
+        Use("ToolScalpel", 6, -2);
+        Use("ToolSuction", 6, -2, 3);
+        Use("ToolIce", 6, -2, 2);
+        Use("ToolLaser", 4, -2);
+        Use("ToolLaser", 6, -2);
+        Use("ToolIce", -4, -2, 2);
+        foreach (float x in new[] { 0f, 4, 6 }) Use("ToolCottonBall", x, -2, 2);
+        Run("wait 3");
+
+        Shows("SelectChest");
+        Run("click Btn_Chest", "wait 1");
+        Shows("CutThePath");
+        CutPath();
+        Shows("InsideTheChest");
+        Use("ToolScalpel", -0.9f, 0.9f, 0);
+        Run("wait 0.5");
+        Assert.False(LevelConfigManager.Instance.IsShowingTutorial());
+        Use("ToolScalpel", 0.9f, 0.9f, 0);
+        Use("ToolScalpel", 0, -0.9f, 0);
+
+        Shows("TakeTheHeart");
+        Run("click Btn_ToolForceps", "touch 0 0", "move 0 1.8", "wait 0.5", "release", "wait 0.3");
+        Shows("ChangeTheHeart");
+        Assert.False(Usable("ToolScalpel"));
+        Run("wait 1.5");
+        Shows("HealTheInside");
+        Assert.True(Usable("ToolScalpel"));
+        Assert.False(ToolManager.Instance.ToolForceps.gameObject.activeSelf);
+        Drag("ToolForceps", 0, 1.8f, 0, 0);
+        Run("wait 1");
+        Assert.Null(Find("TutorialText"));
+
+        Run("wait 2");
+        Stitch(0, -2);
+        Use("ToolLaser", 0, -2);
+        Use("ToolCottonBall", 0, -2, 2);
+        Run("wait 7");
+        Assert.Equal(1, ProfileManager.Instance.GetData(ProfileData.LastCompletedLevel));
+
+        Run("click LevelComplete_Replay", "wait 2");
+        Assert.Equal("Level01", Application.loadedLevelName);
+        Assert.Null(Find("TutorialPanel"));
+    }
+
+    [Fact]
+    public void ACompletedLevelShowsNoTutorialAndDamageOpensWoundsAgain()
+    {
+        File.WriteAllLines(Prefs, new[] { "LastCompletedLevel=1" });
+        ToLevel(1, false);
+        Assert.Null(Find("TutorialPanel"));
+        Assert.True(Find("Btn_Chest").GetComponent<Button>().interactable);
+
+        Run("click Btn_Arm", "wait 1", "click Btn_ToolLaser", "touch -5 0.5", "wait 3.2", "release");
+        Assert.Equal(WoundTypeId.Burn, TypeAt(-5, 0.5f));
+    }
+}
