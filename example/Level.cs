@@ -8,8 +8,9 @@ namespace Example
 {
     /// <summary>
     /// One builder for the five levels. Two body parts: the arm's skin holds a wound for each tool and
-    /// each Wound subclass; the chest's skin holds a scalpel path into its inside, where an organ is
-    /// transplanted. Pools hold every state a treatment leads to.
+    /// each Wound subclass; the chest's skin holds a bruise and a scalpel path, shown once the bruise
+    /// is healed, into its inside, where an organ is transplanted. Pools hold every state a treatment
+    /// leads to.
     /// </summary>
     public static class Level
     {
@@ -229,6 +230,7 @@ namespace Example
             BodyLayer chestInside = Layer(chest, "ChestInside", BodyLayerTypeId.InsideBody);
             chest.OutBodyLayer = chestSkin;
             chest.InsideBodyLayer = new[] { chestInside };
+            WoundObj<WoundIce>("ChestBruise", chestSkin.gameObject, WoundTypeId.Bruise, 1, -4, -2);
             WoundScalpel path = WoundObj<WoundScalpel>("ScalpelPath", chestSkin.gameObject, WoundTypeId.WoundScalpelPath, 4, 0, -2, false);
             for (int i = -1; i <= 1; i++) Box<BoxCollider2D>(path.gameObject, 0.8f, 0.5f, i, 0);
             path.layerToEnable = chestInside;

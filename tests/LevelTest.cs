@@ -70,6 +70,8 @@ public abstract class LevelTest : GameTest
     protected void HealChest()
     {
         Run("click Btn_Chest", "wait 1.5");
+        Use("ToolIce", -4, -2, 2);
+        Run("wait 1");
         CutPath();
         foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
         Drag("ToolForceps", 0, 0, 0, 1.8f);

@@ -124,6 +124,9 @@ public class PlayTests : LevelTest
 
         ToLevel(3);
         Run("click Btn_Chest", "wait 1.5");
+        Assert.Null(Find("ScalpelPath"));
+        Use("ToolIce", -4, -2, 2);
+        Run("wait 1");
         Assert.NotNull(Find("ScalpelPath"));
         Run("click Btn_ToolScalpel", "touch -1 -2", "wait 0.1", "move 0 -2", "wait 0.1", "move 1 -2", "wait 0.1", "release");
         Assert.Equal(WoundTypeId.WoundLargeOpen, TypeAt(0, -2));
@@ -147,6 +150,8 @@ public class PlayTests : LevelTest
 
         ToLevel(3);
         Run("click Btn_Chest", "wait 1.5");
+        Use("ToolIce", -4, -2, 2);
+        Run("wait 1");
         CutPath();
         foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
         Drag("ToolForceps", 0, 0, 0, 1.8f);

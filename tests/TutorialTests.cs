@@ -69,6 +69,8 @@ public class TutorialTests : LevelTest
         Shows("SelectChest");
         Run("click Btn_Chest", "wait 1");
         Shows("CutThePath");
+        Use("ToolIce", -4, -2, 2);
+        Run("wait 1");
         CutPath();
         Shows("InsideTheChest");
         Use("ToolScalpel", -0.9f, 0.9f, 0);
