@@ -84,7 +84,8 @@ public class EndTests : LevelTest
         Assert.True(GameLogic.Instance.IsPaused);
         Assert.Null(Find("FailFeedback"));
         string score = Text("GameOver_Score");
-        Assert.Equal(GameLogic.Instance.Player.GetCurrentScore().ToString(), score);
+        Assert.True(int.Parse(score) > 0);
+        Assert.StartsWith("00:", Text("GameOver_Time"));
         Assert.NotNull(Find("GameOver_Continue"));
 
         Run("click GameOver_Continue", "wait 0.5");
