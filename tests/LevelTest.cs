@@ -55,6 +55,12 @@ public abstract class LevelTest : GameTest
         Use("ToolSuction", 2, -2, 3);
         Drag("ToolForceps", 4, -2, 0, 1.8f);
         Run("wait 1.5");
+        FinishArm();
+    }
+
+    /// <summary>After the splinter's object is out: the rest of the arm.</summary>
+    protected void FinishArm()
+    {
         Use("ToolSuction", 4, -2, 3);
         Stitch(4, -2);
         Use("ToolScalpel", 6, -2);
@@ -69,11 +75,7 @@ public abstract class LevelTest : GameTest
     /// <summary>The chest: the scalpel path, the organ transplant inside, then the cut's wound.</summary>
     protected void HealChest()
     {
-        Run("click Btn_Chest", "wait 1.5");
-        Use("ToolIce", -4, -2, 2);
-        Run("wait 1");
-        CutPath();
-        foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
+        OpenChest();
         Drag("ToolForceps", 0, 0, 0, 1.8f);
         Run("wait 2");
         Drag("ToolForceps", 0, 1.8f, 0, 0);
@@ -82,6 +84,16 @@ public abstract class LevelTest : GameTest
         Use("ToolLaser", 0, -2);
         Use("ToolCottonBall", 0, -2, 2);
         Run("wait 4");
+    }
+
+    /// <summary>The chest's bruise, its scalpel path, then the cuts around the heart.</summary>
+    protected void OpenChest()
+    {
+        Run("click Btn_Chest", "wait 1.5");
+        Use("ToolIce", -4, -2, 2);
+        Run("wait 1");
+        CutPath();
+        foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
     }
 
     protected void CutPath()

@@ -149,11 +149,7 @@ public class PlayTests : LevelTest
         Assert.Null(Find("Tray"));
 
         ToLevel(3);
-        Run("click Btn_Chest", "wait 1.5");
-        Use("ToolIce", -4, -2, 2);
-        Run("wait 1");
-        CutPath();
-        foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
+        OpenChest();
         Drag("ToolForceps", 0, 0, 0, 1.8f);
         Run("wait 2");
         Assert.Equal("BandejaIdle", Find("Tray").GetComponent<Animator>().CurrentState);

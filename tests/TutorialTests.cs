@@ -55,16 +55,8 @@ public class TutorialTests : LevelTest
         Assert.Equal(WoundTypeId.WoundMedOpenInfected, TypeAt(4, -2));
         Assert.Null(Find("TutorialText"));
 
-        Use("ToolSuction", 4, -2, 3);
-        Stitch(4, -2);
-        Use("ToolScalpel", 6, -2);
-        Use("ToolSuction", 6, -2, 3);
-        Use("ToolIce", 6, -2, 2);
-        Use("ToolLaser", 4, -2);
-        Use("ToolLaser", 6, -2);
         Use("ToolIce", -4, -2, 2);
-        foreach (float x in new[] { 0f, 4, 6 }) Use("ToolCottonBall", x, -2, 2);
-        Run("wait 3");
+        FinishArm();
 
         Shows("SelectChest");
         Run("click Btn_Chest", "wait 1");

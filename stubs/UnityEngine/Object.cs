@@ -225,7 +225,6 @@ namespace UnityEngine
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return _children.Count; } }
-        public Transform GetChild(int index) { return _children[index]; }
         public Vector3 InverseTransformPoint(Vector3 point) { return point - position; }
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
@@ -290,7 +289,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines() { Engine._coroutines.RemoveAll(c => c.owner == this); }
     }
 
     /// <summary>Copies a GameObject tree as Unity's Instantiate does.</summary>

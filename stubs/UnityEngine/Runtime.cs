@@ -51,8 +51,7 @@ namespace UnityEngine
     /// <summary>No network here: a request completes at once with no error.</summary>
     public class WWW : AsyncOperation
     {
-        public WWW(string url) { this.url = url; isDone = true; progress = 1; }
-        public string url { get; private set; }
+        public WWW(string url) { isDone = true; progress = 1; }
         public string error { get { return null; } }
     }
 
@@ -108,7 +107,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return _values.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { _values[key] = value; }
-        public static bool HasKey(string key) { return _values.ContainsKey(key); }
         public static void DeleteAll() { _values.Clear(); }
 
         public static void Save()
@@ -137,7 +135,6 @@ namespace UnityEngine
 
         /// <summary>The maximum is excluded.</summary>
         public static int Range(int min, int max) { return max <= min ? min : _random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
     }
 
     public static class Mathf

@@ -29,9 +29,7 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() { return _persistent.Count; }
         public Object GetPersistentTarget(int index) { return _persistent[index].target; }
-        public string GetPersistentMethodName(int index) { return _persistent[index].method; }
         public void AddListener(UnityAction call) { (_runtime = _runtime ?? new List<UnityAction>()).Add(call); }
-        public void RemoveListener(UnityAction call) { _runtime?.Remove(call); }
 
         public void Invoke()
         {
