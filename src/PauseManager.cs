@@ -104,6 +104,7 @@ public class PauseManager : InGameUIScreen
         // Flips the stored flag on its own value, not on IsMuted, so both must start in sync or
         // they stay inverted.
         Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedMusic, Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedMusic) == 1 ? 0 : 1);
+        Singleton<ProfileManager>.Instance.SaveData();
     }
 
     public void OnPressedSound(Button buttonPressed)
@@ -118,6 +119,7 @@ public class PauseManager : InGameUIScreen
             Singleton<HUDManager>.Instance.ResumeHRMSFX();
 
         Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedSound, Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedSound) == 1 ? 0 : 1);
+        Singleton<ProfileManager>.Instance.SaveData();
     }
 
     public void onDevicePause(bool pauseStatus)

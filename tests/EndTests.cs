@@ -136,9 +136,10 @@ public class EndTests : LevelTest
 
         Run("click Pause_MusicOn", "wait 0.5");
         Assert.True(MusicManager.Instance.IsMuted);
-        Assert.Equal(1, ProfileManager.Instance.GetData(ProfileData.MutedMusic));
+        Assert.Equal(1, PlayerPrefs.GetInt("MutedMusic"));
         Run("click Pause_SoundOn", "wait 0.5");
         Assert.True(SfxManager.Instance.IsMuted);
+        Assert.Equal(1, PlayerPrefs.GetInt("MutedSound"));
         Assert.Equal(time, Text("HRMTime"));
 
         Run("release", "click Pause_Continue", "wait 1");
