@@ -218,12 +218,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the most derived method of that name, private ones too, as Unity's messages do.</summary>
-        internal static void Send(Component target, string message, params object[] args)
-        {
-            Invoke(target, message, args);
-        }
-
-        internal static void Invoke(object target, string message, object[] args)
+        internal static void Send(object target, string message, params object[] args)
         {
             MethodInfo method = Find(target.GetType(), message);
             if (method == null) return;

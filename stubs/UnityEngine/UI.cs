@@ -34,7 +34,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (PersistentCall call in _persistent.ToArray())
-                if (call.target != null) Engine.Invoke(call.target, call.method, new[] { call.argument });
+                if (call.target != null) Engine.Send(call.target, call.method, new[] { call.argument });
             foreach (UnityAction action in (_runtime ?? new List<UnityAction>()).ToArray())
             {
                 try { action(); }
