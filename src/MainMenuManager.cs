@@ -103,6 +103,15 @@ public class MainMenuManager : UIScreen {
         }
 
 
+        // A language chosen in the language menu (stored as its LanguageIDs value, -1 when never
+        // chosen) takes the device's place.
+        int storedLanguage = Singleton<ProfileManager>.Instance.GetData(ProfileData.Language);
+        if (storedLanguage != -1)
+        {
+            deviceLanguageToString = ((LanguageIDs)storedLanguage).ToString();
+            defaultLanguageButtonIndex = storedLanguage;
+        }
+
         // The name must match a language in the I2 sources, so it comes from the LanguageIDs enum
         // name.
         I2.Loc.LocalizationManager.CurrentLanguage = deviceLanguageToString;
@@ -160,8 +169,8 @@ public class MainMenuManager : UIScreen {
     public void OnSelectLanguage(int languageID)
     {
         UpdateLanguageInfo(languageID);
-        // Only stores the choice and updates the icon. It does not set CurrentLanguage, and Start
-        // ignores this stored value.
+        // Start reads the stored choice back on the next visit.
+        I2.Loc.LocalizationManager.CurrentLanguage = ((LanguageIDs)languageID).ToString();
         Singleton<ProfileManager>.Instance.SetData(ProfileData.Language, languageID);
         Singleton<ProfileManager>.Instance.SaveData();
 

@@ -101,9 +101,8 @@ public class PauseManager : InGameUIScreen
         // Called after every toggle, whether the music was just muted or unmuted.
         Singleton<LevelConfigManager>.Instance.ResumeLevelMusic();
 
-        // Flips the stored flag on its own value, not on IsMuted, so both must start in sync or
-        // they stay inverted.
-        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedMusic, Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedMusic) == 1 ? 0 : 1);
+        // Stores the manager's state, so the flag follows it even after the profile is reset.
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedMusic, Singleton<MusicManager>.Instance.IsMuted ? 1 : 0);
         Singleton<ProfileManager>.Instance.SaveData();
     }
 
@@ -118,7 +117,7 @@ public class PauseManager : InGameUIScreen
         if( !Singleton<SfxManager>.Instance.IsMuted)
             Singleton<HUDManager>.Instance.ResumeHRMSFX();
 
-        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedSound, Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedSound) == 1 ? 0 : 1);
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedSound, Singleton<SfxManager>.Instance.IsMuted ? 1 : 0);
         Singleton<ProfileManager>.Instance.SaveData();
     }
 

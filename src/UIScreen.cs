@@ -129,7 +129,7 @@ public class UIScreen : MonoBehaviour {
         Singleton<MusicManager>.Instance.ToggleMute(false);
         ToggleMusicButtons(Singleton<MusicManager>.Instance.IsMuted);
 
-        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedMusic, Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedMusic) == 1 ? 0 : 1);
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedMusic, Singleton<MusicManager>.Instance.IsMuted ? 1 : 0);
         Singleton<ProfileManager>.Instance.SaveData();
 
         if (!Singleton<MusicManager>.Instance.IsMuted) {
@@ -155,7 +155,7 @@ public class UIScreen : MonoBehaviour {
         Singleton<SfxManager>.Instance.ToggleMute();
         ToggleSoundButtons(Singleton<SfxManager>.Instance.IsMuted);
 
-        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedSound, Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedSound) == 1 ? 0 : 1);
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.MutedSound, Singleton<SfxManager>.Instance.IsMuted ? 1 : 0);
         Singleton<ProfileManager>.Instance.SaveData();
     }
 

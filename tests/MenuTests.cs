@@ -30,9 +30,15 @@ public class MenuTests : GameTest
 
         Assert.Null(Find("LanguageMenu"));
         Assert.Equal("Italiano", Text("LanguageName"));
+        Assert.Equal("Italian", I2.Loc.LocalizationManager.CurrentLanguage);
         Assert.Equal((int)LanguageIDs.Italian, PlayerPrefs.GetInt("Language"));
         Run("click LanguageButton", "click LanguageButton");
         Assert.Null(Find("LanguageMenu"));
+
+        ToMainMenu();
+        Assert.Equal("Italiano", Text("LanguageName"));
+        Assert.Equal("FlagItalian", Find("LanguageIcon").GetComponent<Image>().sprite.name);
+        Assert.Equal("Italian", I2.Loc.LocalizationManager.CurrentLanguage);
     }
 
     [Fact]
@@ -57,6 +63,19 @@ public class MenuTests : GameTest
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.Single(MusicManager.Instance.GetComponentsInChildren<AudioSource>());
         Assert.True(music.isPlaying);
+    }
+
+    [Fact]
+    public void TheSavedMusicChoiceFollowsTheMusicAfterADeletedProfile()
+    {
+        ToMainMenu();
+        Run("click MusicOn", "click DeleteProfile", "click MusicOff");
+        Assert.False(MusicManager.Instance.IsMuted);
+        Assert.Equal(0, PlayerPrefs.GetInt("MutedMusic"));
+
+        ToMainMenu();
+        Assert.False(MusicManager.Instance.IsMuted);
+        Assert.True(MusicManager.Instance.transform.Find("MenuMusic").GetComponent<AudioSource>().isPlaying);
     }
 
     [Fact]
