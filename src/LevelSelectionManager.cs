@@ -161,6 +161,9 @@ public class LevelSelectionManager : UIScreen
             // Patients index is the scene ID minus 1.
             int nextLevel = Singleton<ProfileManager>.Instance.GetData(ProfileData.LastLevelPlayed) + 1;
             OnPressedPatient(nextLevel);
+
+            // Acted on once: later visits open on the patient list.
+            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 1);
         }
     }
 

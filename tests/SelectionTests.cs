@@ -73,7 +73,7 @@ public class SelectionTests : GameTest
     }
 
     [Fact]
-    public void ArrivingFromTheNextLevelButtonOpensTheNextStory()
+    public void ArrivingFromTheNextLevelButtonOpensTheNextStoryOnce()
     {
         File.WriteAllLines(Prefs, new[] { "LastCompletedLevel=2" });
         ToMainMenu();
@@ -85,6 +85,11 @@ public class SelectionTests : GameTest
 
         Run("wait 1");
         Assert.Equal("Story/Patient3_1", Text("StoryText"));
+
+        Run("click ContinueStory", "wait 1", "click ContinueStory", "wait 3", "click PauseButton", "wait 1", "click Pause_LevelSelection", "wait 2");
+        Assert.Equal("LevelSelection", Application.loadedLevelName);
+        Assert.NotNull(Find("Patients"));
+        Assert.Null(Find("Story"));
     }
 
     [Fact]
