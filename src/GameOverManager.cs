@@ -117,8 +117,6 @@ public class GameOverManager : InGameUIScreen
 
     public void OnPressedMoreGames( Button buttonPressed )
     {
-        OnButtonPressed(true);
-
         Singleton<HUDManager>.Instance.ToggleSparkleEffect(buttonPressed);
         
 

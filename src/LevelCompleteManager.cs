@@ -39,6 +39,12 @@ public class LevelCompleteManager : InGameUIScreen
 
     private void Awake()
     {
+        // Chartboost's events are static and outlive this screen, whose handlers are static too:
+        // each level's screen removes them before adding them, so each event is reported once.
+        Chartboost.didDisplayInterstitial -= didDisplayInterstitial;
+        Chartboost.didDismissInterstitial -= didDismissInterstitial;
+        Chartboost.didCloseInterstitial -= didCloseInterstitial;
+        Chartboost.didClickInterstitial -= didClickInterstitial;
         Chartboost.didDisplayInterstitial += didDisplayInterstitial;
         Chartboost.didDismissInterstitial += didDismissInterstitial;
         Chartboost.didCloseInterstitial += didCloseInterstitial;
@@ -215,7 +221,6 @@ public class LevelCompleteManager : InGameUIScreen
     public void OnPressedMoreGames(Button buttonPressed)
     {
         Singleton<HUDManager>.Instance.ToggleSparkleEffect(buttonPressed, true);
-        OnButtonPressed(true);
 
         Chartboost.showMoreApps(ChartboostSDK.CBLocation.Default);
     }
@@ -290,22 +295,22 @@ public class LevelCompleteManager : InGameUIScreen
         }
     }
 
-    void didDisplayInterstitial(CBLocation location)
+    static void didDisplayInterstitial(CBLocation location)
     {
         SpilEvent.callEvent("didDisplayInterstitial", "screenType", "levelComplete");
     }
 
-    void didDismissInterstitial(CBLocation location)
+    static void didDismissInterstitial(CBLocation location)
     {
         SpilEvent.callEvent("didDismissInterstitial", "screenType", "levelComplete");
     }
 
-    void didCloseInterstitial(CBLocation location)
+    static void didCloseInterstitial(CBLocation location)
     {
         SpilEvent.callEvent("didCloseInterstitial", "screenType", "levelComplete");
     }
 
-    void didClickInterstitial(CBLocation location)
+    static void didClickInterstitial(CBLocation location)
     {
         SpilEvent.callEvent("didClickInterstitial", "screenType", "levelComplete");
 

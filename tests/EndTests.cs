@@ -43,6 +43,13 @@ public class EndTests : LevelTest
         Assert.Null(Find("Patients"));
         Assert.Equal("Story/Patient3_1", Text("StoryText"));
 
+        Run("click ContinueStory", "wait 1", "click ContinueStory", "wait 3", "click Btn_Arm", "wait 1");
+        HealArm();
+        HealChest();
+        Run("wait 3", "click LevelComplete_Next", "wait 1");
+        Assert.Equal(2, Regex.Matches(Log, "Chartboost.showInterstitial").Count);
+        Assert.Equal(2, Regex.Matches(Log, "SpilEvent: didDisplayInterstitial").Count);
+
         Example.Host.Start(Prefs, SystemLanguage.English);
         Run("wait 3", "click Play", "wait 1", "click Easy", "wait 3");
         Assert.True(Find("Patient3Button").GetComponent<Button>().interactable);
@@ -58,9 +65,10 @@ public class EndTests : LevelTest
         Assert.True(AchievementManager.Instance.IsAchievementCompleted(Achievements.GetStars2));
         Assert.Equal("Gameplay/Btn_LevelSelectionTitle", Text("Title"));
 
-        Run("click LevelComplete_Replay", "wait 1");
+        Run("click LevelComplete_MoreGames", "wait 1", "click LevelComplete_Replay", "wait 1");
         Assert.Equal("Level05", Application.loadedLevelName);
         Assert.False(GameLogic.Instance.IsPaused);
+        Assert.Equal(1, Time.timeScale);
         Run("click Btn_Arm", "wait 1");
         HealArm();
         HealChest();
@@ -88,7 +96,7 @@ public class EndTests : LevelTest
         Assert.StartsWith("00:", Text("GameOver_Time"));
         Assert.NotNull(Find("GameOver_Continue"));
 
-        Run("click GameOver_Continue", "wait 0.5");
+        Run("click GameOver_MoreGames", "wait 1", "click GameOver_Continue", "wait 0.5");
         Assert.Contains("Advertisement.Show: rewardedVideo Finished", Log);
         Assert.Equal("Jeringa", Find("Adrenaline").GetComponent<Animator>().CurrentState);
         Run("wait 1");
