@@ -52,8 +52,8 @@ public class ToolForceps : Tool
 	/// </summary>
 	private bool _mustPlaceHealedObject = false;
 	/// <summary>
-	/// Once true, neither IsDoingExtraction nor IsDoingPlacement holds, so ResetObjectSelection
-	/// leaves the object where it is.
+	/// While true, neither IsDoingExtraction nor IsDoingPlacement holds, so ResetObjectSelection
+	/// leaves the placed object where it is, then clears it for the next extraction.
 	/// </summary>
 	private bool _placedHealedObject = false;
 	private float _shakeTimeElapsed = 0;
@@ -389,6 +389,7 @@ public class ToolForceps : Tool
 		_objectToTreatSprite.sortingOrder = _objectToTreatSortOrderOriginal;
 		_woundBeingHealed = null;
 		_objectToTreat = null;
+		_placedHealedObject = false;
 	}
 
 	bool IsDoingExtraction()
