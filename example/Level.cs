@@ -67,17 +67,24 @@ namespace Example
             EffectPoolManager pool = Add<EffectPoolManager>(poolObj);
             pool.Pools = new List<EffectPoolManager.GOPool>();
             pool.root = Obj("EffectPool", poolObj);
-            foreach (EffectId id in new[] { EffectId.WoundHealed, EffectId.WoundHealFail, EffectId.TutorialIndicator })
+            foreach (EffectId id in new[] { EffectId.WoundHealed, EffectId.WoundHealFail })
                 for (int i = 1; i <= 3; i++)
-                {
-                    GameObject go = Obj("Effect" + id + i, pool.root, false);
-                    Effect effect = Add<Effect>(go);
-                    effect.EffectId = id;
-                    effect.particleTime = 1;
-                    effect.storedWithTimer = id != EffectId.TutorialIndicator;
-                    Add<ParticleSystem>(go);
-                    pool.inactivePool.Add(go);
-                }
+                    pool.inactivePool.Add(EffectObj(id, i.ToString(), pool.root));
+            // The tutorial's indicator has no instance in the scene: each one is made from Pools.
+            GameObject indicator = Engine.MakePrefab(EffectObj(EffectId.TutorialIndicator, "", null));
+            indicator.SetActive(true);
+            pool.Pools.Add(new EffectPoolManager.GOPool { size = 3, prefab = indicator });
+        }
+
+        static GameObject EffectObj(EffectId id, string suffix, GameObject parent)
+        {
+            GameObject go = Obj("Effect" + id + suffix, parent, false);
+            Effect effect = Add<Effect>(go);
+            effect.EffectId = id;
+            effect.particleTime = 1;
+            effect.storedWithTimer = id != EffectId.TutorialIndicator;
+            Add<ParticleSystem>(go);
+            return go;
         }
 
         static void WoundPool()

@@ -12,8 +12,8 @@ public class EffectManager : Singleton<EffectManager>
     /// <param name="effectParent">Effect parent.</param>
     public GameObject PlayEffect(EffectId particleIdToPlay, Vector3 effectPos, Vector3 effectScale, Transform effectParent = null)
     {
-        // spawn returns null when no instance of this id is free or active, which would make the
-        // following lines throw.
+        // spawn returns null only when no instance of this id is free or active and Pools has no
+        // prefab for it.
         GameObject effect = EffectPoolManager.Instance.spawn(particleIdToPlay);
 
         if (effectParent != null)

@@ -105,7 +105,7 @@ public class EffectPoolManager : MonoBehaviour
 
         root = new GameObject();
         root.transform.position = Vector3.zero;
-        root.name = "EffectsPool";
+        root.name = "EffectPool";
 
         inactivePool.Clear();
         poolDict.Clear();
@@ -115,8 +115,8 @@ public class EffectPoolManager : MonoBehaviour
     {
         List<GameObject> pool = poolDict[id];
 
-        // When the pool for this id is empty, the oldest active effect of that id is reused
-        // instead of creating a new one.
+        // When the pool for this id is empty, the oldest active effect of that id is reused; with
+        // none active, a new one is made from Pools.
         if(pool.Count == 0)
         {
             for(int i = 0; i < activePool.Count; i++)
@@ -150,7 +150,7 @@ public class EffectPoolManager : MonoBehaviour
             return go;
         }
 
-        return null;
+        return createInstance(id);
     }
 
     public void store(GameObject go)

@@ -18,7 +18,7 @@ public class GameOverManager : InGameUIScreen
     {
         base.HandleOnDisable();
 
-        Singleton<HUDManager>.Instance.OnSparkleEffectFinishedEvent -= OnDoPressedUseAdrenaline;
+        Singleton<HUDManager>.Instance.OnSparkleEffectFinishedEvent -= ShowRewardedAd;
     }
 
     private void OnEnable()
@@ -125,13 +125,16 @@ public class GameOverManager : InGameUIScreen
 
     public void ShowRewardedAd()
     {
-        // When no ad is ready nothing happens and _waitingForEffectEnd stays true, which blocks
-        // the other buttons.
+        // When no ad is ready nothing is shown, and the buttons are freed as after a skipped ad.
         if (Advertisement.IsReady("rewardedVideo"))
         {
             var options = new ShowOptions { resultCallback = HandleShowResult };
             Advertisement.Show("rewardedVideo", options);
             SpilEvent.callEvent("didDisplayRewardedVideo", "screenType", "GameOver");
+        }
+        else
+        {
+            HandleShowResult(ShowResult.Failed);
         }
     }
 

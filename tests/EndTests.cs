@@ -119,7 +119,7 @@ public class EndTests : LevelTest
     }
 
     [Fact]
-    public void ASkippedAdLeavesTheGameOverScreenUp()
+    public void ASkippedOrMissingAdLeavesTheGameOverScreenUsable()
     {
         InArm();
         FailByDamage();
@@ -129,6 +129,15 @@ public class EndTests : LevelTest
         Assert.NotNull(Find("GameOverPanel"));
         Assert.True(GameLogic.Instance.IsPaused);
         Assert.Contains("SpilEvent: didDismissRewardedVideo screenType=GameOver", Log);
+
+        // No ad ready: nothing is shown, and a later sparkle starts none.
+        UnityEngine.Advertisements.Advertisement.TestReady = false;
+        Run("click GameOver_Continue", "wait 2");
+        UnityEngine.Advertisements.Advertisement.TestReady = true;
+        Run("click GameOver_MoreGames", "wait 1");
+        Assert.Single(Log.Split('\n'), line => line.StartsWith("Advertisement.Show"));
+        Run("click GameOver_LevelSelection", "wait 1");
+        Assert.Equal("LevelSelection", Application.loadedLevelName);
     }
 
     [Fact]

@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         File.Delete(Prefs);
         Console.SetOut(_log);
         UnityEngine.Advertisements.Advertisement.TestResult = UnityEngine.Advertisements.ShowResult.Finished;
+        UnityEngine.Advertisements.Advertisement.TestReady = true;
     }
 
     protected string Log { get { return _log.ToString(); } }

@@ -25,7 +25,7 @@ public class TutorialTests : LevelTest
         Assert.True(Usable("ToolIce"));
         Assert.False(Usable("ToolLaser"));
         Assert.NotNull(Find("TutorialIndicator"));
-        Assert.NotNull(Find("EffectTutorialIndicator1") ?? Find("EffectTutorialIndicator2") ?? Find("EffectTutorialIndicator3"));
+        Assert.NotNull(Find("EffectTutorialIndicator"));
         Assert.False(Find("Burn").GetComponent<Collider2D>().enabled);
         Use("ToolIce", -6, -2, 2);
         Run("wait 1");

@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads package (UnityEngine.Advertisements): an ad is always ready and ends Finished unless a test sets another result.
+// Stand-in for the Unity Ads package (UnityEngine.Advertisements): an ad is ready and ends Finished unless a test sets otherwise.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -15,7 +15,10 @@ namespace UnityEngine.Advertisements
         /// <summary>What the next ad reports; only a test sets it.</summary>
         public static ShowResult TestResult = ShowResult.Finished;
 
-        public static bool IsReady(string placementId) { return true; }
+        /// <summary>Whether an ad is ready; only a test sets it.</summary>
+        public static bool TestReady = true;
+
+        public static bool IsReady(string placementId) { return TestReady; }
 
         public static void Show(string placementId, ShowOptions options)
         {
