@@ -180,6 +180,7 @@ public class GameOverManager : InGameUIScreen
             this.AdrenalineMenu.gameObject.SetActive(true);
              AdrenalineMenu.interactable = true;
         }
+        www.Dispose();
     }
 
     

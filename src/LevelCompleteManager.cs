@@ -65,8 +65,8 @@ public class LevelCompleteManager : InGameUIScreen
         // Collects inactive particle systems too, so effects on panels enabled later are still
         // stepped by Update.
         _particles = new List<ParticleSystem>(GetComponentsInChildren<ParticleSystem>(true));
-        // Baseline for the first Update delta; real time is used because the game is paused just
-        // below.
+        // Real time is used because the game is paused just below; the baseline is taken again
+        // once the doors open.
         _lastParticleTime = Time.realtimeSinceStartup;
 
         Singleton<MusicManager>.Instance.Play(ScreenMusic);
@@ -118,8 +118,10 @@ public class LevelCompleteManager : InGameUIScreen
     public override void OnDoorOutAnimationDone()
     {
         base.OnDoorOutAnimationDone();
-        // Set after the doors open, so particle simulation and star animations start together.
+        // Set after the doors open, so particle simulation and star animations start together; the
+        // first step counts from here.
         _isLevelCompletePanelOn = true;
+        _lastParticleTime = Time.realtimeSinceStartup;
         ShowPlayerDataAnimations();
     }
 

@@ -32,12 +32,13 @@ public class ToolManager : Singleton<ToolManager>
     // Unity Methods ============================================================
     void Start()
     {
-        // Subscribed in Start but unsubscribed in OnDisable, so if the object is disabled and
-        // enabled again it stops following the pointer.
-        GameLogic.onGameUpdate += OnUpdate;
-
         _cachedTransform = transform;
         _cachedCamera = Camera.main;
+    }
+
+    void OnEnable()
+    {
+        GameLogic.onGameUpdate += OnUpdate;
     }
 
     void OnDisable()
@@ -169,8 +170,7 @@ public class ToolManager : Singleton<ToolManager>
 
     public void OnAnimationTrayInDone()
     {
-        // Assumes a tool is equipped; with none, this throws before the event is raised.
-        if (_currentSelectedTool.ToolType == ToolType.ToolForceps)
+        if (_currentSelectedTool != null && _currentSelectedTool.ToolType == ToolType.ToolForceps)
         {
             ToolForceps.OnAnimationTrayInDone();
         }

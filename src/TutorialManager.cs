@@ -119,8 +119,8 @@ public class TutorialManager : MonoBehaviour
 		int count = _currentTutorial.BodyLayerForTutorial.Length;
 		for (int i = 0; i < count; i++)
 		{
-			// Any of the listed layers can start the step; each enable calls ShowNextTutorial
-			// again.
+			// Any of the listed layers can start the step; ShowNextTutorial ignores the later
+			// enables.
 			_currentTutorial.BodyLayerForTutorial[i].OnBodyLayerEnabled += ShowNextTutorial;
 		}
 	}
@@ -164,6 +164,12 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	private void ShowNextTutorial()
 	{
+		// A step already showing (another of its layers enabled) is not shown again.
+		if (_isShowingTutorial)
+		{
+			return;
+		}
+
 		// Stays true until OnTutorialCompleted, which is what IsShowingTutorial reports.
 		_isShowingTutorial = true;
 
@@ -318,8 +324,8 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	private void ResetTutorialEvents()
 	{
-		// Removal follows the same type order as subscription; a handler subscribed under another
-		// branch is not removed here.
+		// Removal follows the same type order as subscription; the finish handlers that
+		// ShowNextTutorial adds for every kind are removed in the last block.
 		if (IsBodyPartTutorial())
 		{
 			Singleton<BodyMapManager>.Instance.OnReturnToBodyMap -= ShowNextTutorial;
@@ -368,9 +374,9 @@ public class TutorialManager : MonoBehaviour
                 Singleton<ToolManager>.Instance.GetToolFromType(_currentTutorial.FinishWhenThisToolIsUsed).OnToolUsedOverWoundEvent -= OnTutorialCompleted;
             }
         }
-        else
+
         {
-			//if we got here, we initialized a general tutorials
+			//any kind of step may have subscribed its finish condition in ShowNextTutorial
 			if (_currentTutorial.ShowWhenThisWoundIsEnabled != null)
 			{
 				_currentTutorial.ShowWhenThisWoundIsEnabled.OnWoundEnabled -= ShowNextTutorial;
@@ -380,7 +386,7 @@ public class TutorialManager : MonoBehaviour
 				_currentTutorial.ShowWhenOrganCanBeRemoved.OnSickOrganCanBeRemovedEvent -= ShowNextTutorial;
 				//only used when we have place, after we remove from one area
 			}
-			else if (_currentTutorial.FinishWhenOrganCanBePlaced != null)
+			if (_currentTutorial.FinishWhenOrganCanBePlaced != null)
 			{
 				_currentTutorial.FinishWhenOrganCanBePlaced.OnHealthyOrganCanBePlacedEvent -= OnTutorialCompleted;
 			}

@@ -96,6 +96,40 @@ public class TutorialTests : LevelTest
     }
 
     [Fact]
+    public void AStepsExtraFinishConditionEndsWithTheStep()
+    {
+        ToLevel(1, false);
+        System.Collections.Generic.List<TutorialData> steps = LevelConfigManager.Instance.TutorialManager.TutorialsInlevel;
+        steps[1].FinishWhenThisToolIsUsed = ToolType.ToolLaser;
+        steps[6].FinishAfterToolChange = true;
+        steps[8].FinishAfterToolChange = true;
+
+        Run("click Btn_Arm", "wait 1");
+        Use("ToolIce", -6, -2, 2);
+        Run("wait 1");
+        Shows("TryLaser");
+        Use("ToolLaser", -2, -2);
+        Run("wait 0.5");
+        Shows("PickATool");
+        Run("click Btn_ToolLaser", "wait 0.5");
+        Use("ToolLaser", 0, -2);
+        Use("ToolSuction", 2, -2, 3);
+        Run("wait 0.5", "click Btn_ToolForceps", "touch 4 -2", "move 0 1.8", "wait 0.5", "release", "wait 1.5");
+        Use("ToolIce", -4, -2, 2);
+        FinishArm();
+
+        Run("click Btn_Chest", "wait 1");
+        Use("ToolIce", -4, -2, 2);
+        Shows("CutThePath");
+        Run("wait 1");
+        CutPath();
+        Shows("InsideTheChest");
+        Run("click Btn_ToolForceps", "wait 0.5");
+        foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
+        Shows("TakeTheHeart");
+    }
+
+    [Fact]
     public void ACompletedLevelShowsNoTutorialAndDamageOpensWoundsAgain()
     {
         File.WriteAllLines(Prefs, new[] { "LastCompletedLevel=1" });

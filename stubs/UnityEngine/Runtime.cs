@@ -53,6 +53,7 @@ namespace UnityEngine
     {
         public WWW(string url) { isDone = true; progress = 1; }
         public string error { get { return null; } }
+        public void Dispose() { }
     }
 
     public static class Time
