@@ -106,6 +106,11 @@ public class ToolForceps : Tool
 		// Unsubscribe every handler this tool may have added, since unequip can come mid-drag or
 		// mid-animation.
 		GameLogic.onGameUpdate -= WaitForTrayOutEnd;
+		// An object already out is let go as at the tray-out's end; an organ to place stays held.
+		if(_waitingForTrayEnd && !_mustPlaceHealedObject)
+		{
+			ResetObjectSelection();
+		}
 		_waitingForTrayEnd = false;
 
 		UpdateTray(false);
@@ -275,11 +280,12 @@ public class ToolForceps : Tool
 		GameLogic.onGameUpdate += CheckForTapGestureUpdate;
 		GameLogic.onGameUpdate -= CheckForSlideGestureUpdate;
 
-		// Unequip the tool when the treatment finishes (update all manager dependencies)
-		if(_unequipAfterTreatmentFinished)
+		// Unequip the tool when the treatment finishes (update all manager dependencies); with the
+		// tray-out playing, WaitForTrayOutEnd does it once the object is reset.
+		if(_unequipAfterTreatmentFinished && !_waitingForTrayEnd)
 		{
 			// Unequip is deferred to here so it does not cut a drag short.
-			OnUnequipped();
+			Singleton<ToolManager>.Instance.ForceUnequipCurrentTool();
 			_unequipAfterTreatmentFinished = false;
 		}
 	}
@@ -300,6 +306,12 @@ public class ToolForceps : Tool
 				if(!_mustPlaceHealedObject)
 				{
 					ResetObjectSelection();
+
+					if(_unequipAfterTreatmentFinished)
+					{
+						Singleton<ToolManager>.Instance.ForceUnequipCurrentTool();
+						_unequipAfterTreatmentFinished = false;
+					}
 				}
 
 				GameLogic.onGameUpdate -= WaitForTrayOutEnd;

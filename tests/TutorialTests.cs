@@ -96,13 +96,14 @@ public class TutorialTests : LevelTest
     }
 
     [Fact]
-    public void AStepsExtraFinishConditionEndsWithTheStep()
+    public void AStepsExtraFinishConditionAndUnequipEndWithTheStep()
     {
         ToLevel(1, false);
         System.Collections.Generic.List<TutorialData> steps = LevelConfigManager.Instance.TutorialManager.TutorialsInlevel;
         steps[1].FinishWhenThisToolIsUsed = ToolType.ToolLaser;
         steps[6].FinishAfterToolChange = true;
         steps[8].FinishAfterToolChange = true;
+        steps[5].RemoveEquippedToolAfterTutorial = true;
 
         Run("click Btn_Arm", "wait 1");
         Use("ToolIce", -6, -2, 2);
@@ -115,6 +116,9 @@ public class TutorialTests : LevelTest
         Use("ToolLaser", 0, -2);
         Use("ToolSuction", 2, -2, 3);
         Run("wait 0.5", "click Btn_ToolForceps", "touch 4 -2", "move 0 1.8", "wait 0.5", "release", "wait 1.5");
+        Assert.False(ToolManager.Instance.ToolForceps.gameObject.activeSelf);
+        Run("click Btn_ToolForceps");
+        Assert.True(ToolManager.Instance.ToolForceps.gameObject.activeSelf);
         Use("ToolIce", -4, -2, 2);
         FinishArm();
 
@@ -127,6 +131,8 @@ public class TutorialTests : LevelTest
         Run("click Btn_ToolForceps", "wait 0.5");
         foreach (float[] cut in new[] { new[] { -0.9f, 0.9f }, new[] { 0.9f, 0.9f }, new[] { 0, -0.9f } }) Use("ToolScalpel", cut[0], cut[1], 0);
         Shows("TakeTheHeart");
+        Run("click Btn_ToolForceps", "touch 0 0", "move 0 1.8", "wait 0.5", "release", "wait 0.3");
+        Shows("ChangeTheHeart");
     }
 
     [Fact]
