@@ -136,6 +136,33 @@ public class TutorialTests : LevelTest
     }
 
     [Fact]
+    public void ALayerStepShowsOnceWhenSeveralOfItsLayersAreEnabled()
+    {
+        ToLevelSelection();
+        TutorialData step = new TutorialData { TutorialLocTerm = "Tutorial/Layers", WoundsInTutorial = new Wound[0], FinishWhenThisToolIsUsed = ToolType.ToolCottonBall };
+        Engine.RegisterScene(1, "Level01", () =>
+        {
+            Example.Level.Build(1);
+            BodyPartManager chest = Find("Chest").GetComponent<BodyPartManager>();
+            step.BodyLayerForTutorial = new[] { chest.InsideBodyLayer[0], chest.OutBodyLayer };
+            Find("LevelConfig").GetComponent<LevelConfigManager>().TutorialManager.TutorialsInlevel = new System.Collections.Generic.List<TutorialData> { step };
+        });
+        Run("click Patient1Button", "wait 2", "click ContinueStory", "wait 1", "click ContinueStory", "wait 3");
+        OpenChest();
+        Shows("Layers");
+        Drag("ToolForceps", 0, 0, 0, 1.8f);
+        Run("wait 2");
+        Drag("ToolForceps", 0, 1.8f, 0, 0);
+        Run("wait 3");
+        Assert.NotNull(Find("ChestSkin"));
+        Stitch(0, -2);
+        Use("ToolLaser", 0, -2);
+        Use("ToolCottonBall", 0, -2, 2);
+        Run("wait 1");
+        Assert.False(LevelConfigManager.Instance.IsShowingTutorial());
+    }
+
+    [Fact]
     public void ACompletedLevelShowsNoTutorialAndDamageOpensWoundsAgain()
     {
         File.WriteAllLines(Prefs, new[] { "LastCompletedLevel=1" });
