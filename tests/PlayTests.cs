@@ -140,29 +140,7 @@ public class PlayTests : LevelTest
     [Fact]
     public void ForcepsPullObjectsAndTransplantOrgans()
     {
-        InArm(3);
-        Run("click Btn_ToolForceps", "touch 4 -2", "move 2 0", "wait 0.2");
-        Assert.NotNull(Find("Tray"));
-        Run("release");
-        Assert.Equal("BandejaOut", Find("Tray").GetComponent<Animator>().CurrentState);
-        Run("wait 1.5");
-        Assert.Equal(WoundTypeId.WoundMedOpenInfectedObject, TypeAt(4, -2));
-        Assert.Equal(new Vector3(4, -2, 0), WoundAt(4, -2).transform.Find("Object").position);
-        Assert.Null(Find("Tray"));
-
-        // Another tool picked while the tray goes out: the forceps is free for the organ.
-        Drag("ToolForceps", 4, -2, 0, 1.8f);
-        Run("click Btn_ToolLaser", "wait 1.5");
-        Assert.Equal(WoundTypeId.WoundMedOpenInfected, TypeAt(4, -2));
-        Assert.Null(WoundAt(4, -2).transform.Find("Object"));
-        Assert.Null(Find("Tray"));
-        Use("ToolIce", -6, -2, 2);
-        Use("ToolIce", -4, -2, 2);
-        Use("ToolLaser", -2, -2);
-        Use("ToolLaser", 0, -2);
-        Use("ToolSuction", 2, -2, 3);
-        FinishArm();
-
+        ToLevel(3);
         OpenChest();
         Drag("ToolForceps", 0, 0, 0, 1.8f);
         Run("wait 2");
@@ -174,6 +152,28 @@ public class PlayTests : LevelTest
         Assert.Null(Find("ChestInside"));
         Assert.NotNull(Find("ChestSkin"));
         Assert.Equal(1, ProfileManager.Instance.GetData(ProfileData.TotalHealedOrgans));
+
+        Stitch(0, -2);
+        Use("ToolLaser", 0, -2);
+        Use("ToolCottonBall", 0, -2, 2);
+        Run("wait 4", "click Btn_Arm", "wait 1");
+        Run("click Btn_ToolForceps", "touch 4 -2", "move 2 0", "wait 0.2");
+        Assert.NotNull(Find("Tray"));
+        Run("release");
+        Assert.Equal("BandejaOut", Find("Tray").GetComponent<Animator>().CurrentState);
+        Run("wait 1.5");
+        Assert.Equal(WoundTypeId.WoundMedOpenInfectedObject, TypeAt(4, -2));
+        Assert.Equal(new Vector3(4, -2, 0), WoundAt(4, -2).transform.Find("Object").position);
+        Assert.Null(Find("Tray"));
+
+        // Another tool picked while the tray goes out: the forceps holds nothing after.
+        Drag("ToolForceps", 4, -2, 0, 1.8f);
+        Run("click Btn_ToolLaser", "wait 1.5");
+        Assert.Equal(WoundTypeId.WoundMedOpenInfected, TypeAt(4, -2));
+        Assert.Null(WoundAt(4, -2).transform.Find("Object"));
+        Assert.Null(Find("Tray"));
+        Run("click Btn_ToolForceps", "touch -6 2", "release");
+        Assert.Null(Find("FailFeedback"));
     }
 
     [Fact]
