@@ -92,13 +92,13 @@ public class EffectPoolManager : MonoBehaviour
     public void clearPools()
     {
         root = GameObject.Find("EffectPool");
-        if ((bool)root)
+        if (root)
         {
             DestroyImmediate(root);
         }
 
         GameObject po = GameObject.Find("newInstancesEffectsPool");
-        if((bool)po)
+        if (po)
         {
             DestroyImmediate(po);
         }

@@ -242,7 +242,7 @@ public class HUDManager : Singleton<HUDManager>
 
             // Only the chosen part stays clickable and indicated; other unhealed parts stay
             // visible but locked.
-            bool areSameBodyPart = (_bodyPartsInLevel[i].bodyPart == bodyPartToShow) ? true : false;
+            bool areSameBodyPart = _bodyPartsInLevel[i].bodyPart == bodyPartToShow;
 
             _bodyPartsInLevel[i].bodyPartButton.interactable = areSameBodyPart;
             _bodyPartsInLevel[i].bodyPartIndicatorObj.SetActive(areSameBodyPart);

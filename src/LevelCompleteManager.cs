@@ -230,8 +230,7 @@ public class LevelCompleteManager : InGameUIScreen
     private void trackEvent(string token)
     {
         // An unset key reads as 0, so each token goes to Adjust only once per install.
-        int alreadySentTOken = PlayerPrefs.GetInt(token);
-        if (alreadySentTOken == 0)
+        if (PlayerPrefs.GetInt(token) == 0)
         {
             com.adjust.sdk.AdjustEvent adjustEvent = new com.adjust.sdk.AdjustEvent(token);
             com.adjust.sdk.Adjust.trackEvent(adjustEvent);

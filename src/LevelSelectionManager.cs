@@ -381,8 +381,7 @@ public class LevelSelectionManager : UIScreen
 
     private void trackEvent(string token)
     {
-        int alreadySentTOken = PlayerPrefs.GetInt(token);
-        if (alreadySentTOken == 0)
+        if (PlayerPrefs.GetInt(token) == 0)
         {
             com.adjust.sdk.AdjustEvent adjustEvent = new com.adjust.sdk.AdjustEvent(token);
             com.adjust.sdk.Adjust.trackEvent(adjustEvent);

@@ -21,7 +21,7 @@ public class MusicManager : Singleton<MusicManager> {
     private void Start()
     {
         // The profile stores 1 for muted; any other value means not muted.
-        _isMuted = Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedMusic) == 1 ? true : false;
+        _isMuted = Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedMusic) == 1;
     }
 
     /// <summary>

@@ -112,7 +112,7 @@ public class Player : MonoBehaviour
         // InitialHRMValue.
         _currentHRMValue = Mathf.Clamp(_currentHRMValue, 0, InitialHRMValue);
         // A zero change counts as bad feedback.
-        bool isGood = amountToUpdate > 0 ? true : false;
+        bool isGood = amountToUpdate > 0;
         Singleton<HUDManager>.Instance.UpdateHRMValue(_currentHRMValue, isGood);
 
         if (_currentHRMValue == 0)
@@ -151,8 +151,7 @@ public class Player : MonoBehaviour
 
     public float GetLevelTimeElapsedInSeconds()
     {
-        float timeElapsed = Singleton<LevelConfigManager>.Instance.MaxMinutesToFinishLevel * 60f - _timeRemainingToFinishLevel;
-        return timeElapsed;
+        return Singleton<LevelConfigManager>.Instance.MaxMinutesToFinishLevel * 60f - _timeRemainingToFinishLevel;
     }
 
     bool CanReceiveStarLevelFinished()

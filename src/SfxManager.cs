@@ -25,7 +25,7 @@ public class SfxManager : Singleton<SfxManager>
 
     private void Start()
     {
-        _isMuted = Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedSound) == 1 ? true : false;
+        _isMuted = Singleton<ProfileManager>.Instance.GetData(ProfileData.MutedSound) == 1;
     }
     /// <summary>
     /// Sources are registered only when a level loads. A scene active before any load has no sounds

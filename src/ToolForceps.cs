@@ -365,7 +365,7 @@ public class ToolForceps : Tool
 			_objectToTreat.transform.localPosition = Vector3.zero;
 		}
 
-		bool healed = _woundBeingHealed.OnPartHealed((Tool) this);
+		bool healed = _woundBeingHealed.OnPartHealed(this);
 
 		if(_mustPlaceHealedObject && healed)
 		{

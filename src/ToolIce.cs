@@ -63,7 +63,7 @@ public class ToolIce : Tool
 		{
 			// Turning off the collider stops later raycasts from hitting the healed part again.
 			_lastHit.collider.enabled = false;
-			woundToHeal.OnPartHealed((Tool) this);
+			woundToHeal.OnPartHealed(this);
 			// Clearing it means holding on the same wound afterwards starts a fresh countdown.
 			_lastWoundHealed = null;
 		}

@@ -52,7 +52,7 @@ public class ToolLaser : Tool
 	
 		// The collider is disabled first so the same part is not healed again next frame.
 		_lastHit.collider.enabled = false;
-		woundToHeal.OnPartHealed((Tool) this);
+		woundToHeal.OnPartHealed(this);
 	}	
 #endregion
 	

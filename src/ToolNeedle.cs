@@ -47,7 +47,7 @@ public class ToolNeedle : Tool
 		base.UpdateHealWoundProgress(null);
 
 		// The wound checks the hit itself, so a tap may heal nothing.
-		wound.TryToHealPart(_lastHit, (Tool) this);
+		wound.TryToHealPart(_lastHit, this);
 
 		// Sound plays on every tap, whether or not a part was healed.
 		Singleton<SfxManager>.Instance.Play(OnUseSuccessSfxName, true);

@@ -40,9 +40,7 @@ public class ToolScalpel : Tool
 	protected RaycastHit2D CheckOverScalpelPath()
 	{
 		// Raycasting (only the scalpel path layer)
-		RaycastHit2D hit = Physics2D.Raycast(_cachedCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 0.0f, _scalpelPathLayerMask);
-	
-		return hit;
+		return Physics2D.Raycast(_cachedCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 0.0f, _scalpelPathLayerMask);
 	}
 
 	protected override bool CanHealWound(Wound woundToHeal)
@@ -104,7 +102,7 @@ public class ToolScalpel : Tool
 
 		_lastHit.collider.enabled = false;
 
-		bool healed = woundToHeal.OnPartHealed((Tool) this);
+		bool healed = woundToHeal.OnPartHealed(this);
 
 		// Open Scalpel path - Change body layer immediately
 		if(healed && woundToHeal.woundType == WoundTypeId.WoundScalpelPath)

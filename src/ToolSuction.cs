@@ -170,7 +170,7 @@ public class ToolSuction : Tool
 
 			if(distance < DistanceToAbsorb )
 			{
-				_woundBeingHealed.OnPartHealed((Tool)this, _woundTransform.gameObject);
+				_woundBeingHealed.OnPartHealed(this, _woundTransform.gameObject);
 				// Releasing the point lets the next frame search for another.
 				_woundTransform = null;
 			}

@@ -147,7 +147,7 @@ public class WoundPoolManager : MonoBehaviour {
             if (gameObjectId == id) {
                 // New instances go under a separate container and straight into activePool, and
                 // store later moves them under root.
-                GameObject go = (GameObject)Instantiate(gop.prefab);
+                GameObject go = Instantiate(gop.prefab);
                 GameObject instancesContainer = GameObject.Find("newInstancesWoundPool");
 
                 if (instancesContainer == null) {

@@ -148,7 +148,7 @@ public class WoundStitchPoolManager : MonoBehaviour {
             if (gameObjectId == id) {
                 // Fresh instances sit under their own container and count as active at once. store
                 // reparents them to root.
-                GameObject go = GameObject.Instantiate(gop.prefab) as GameObject;
+                GameObject go = GameObject.Instantiate(gop.prefab);
                 GameObject instancesContainer = GameObject.Find("newInstancesWoundStitchPool");
 
                 if (instancesContainer == null) {
