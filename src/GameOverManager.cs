@@ -26,7 +26,7 @@ public class GameOverManager : InGameUIScreen
         Singleton<GoogleAnalyticsManager>.Instance.ReportEnterScreenEvent("game_GameOver");
 
         // Marked on entering game over, before anything is chosen.
-        Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 1);
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, (int)ProfileManager.Configuration.TURNED_OFF);
 
         //inherited audiopath
         Singleton<MusicManager>.Instance.Play(ScreenMusic);

@@ -347,7 +347,7 @@ public class HUDManager : Singleton<HUDManager>
     {
         TimeSpan currSeconds = TimeSpan.FromSeconds(seconds);
         // Only minutes and seconds are shown; hours are dropped, so 3725 seconds shows "02:05".
-        HRMTime.text = string.Format("{0:D2}:{1:D2}", currSeconds.Minutes, currSeconds.Seconds);
+        HRMTime.text = string.Format(GlobalConstants.LEVEL_TIME_FORMAT, currSeconds.Minutes, currSeconds.Seconds);
     }
 
     public void InitializeHRMValue(int initialValue)
@@ -508,7 +508,7 @@ public class HUDManager : Singleton<HUDManager>
         }
         else
         {
-            TutorialAnimator.SetTrigger("TutorialOut");
+            TutorialAnimator.SetTrigger(GlobalConstants.TUTORIAL_ANIMATION_OUT_STATE);
         }
     }
 

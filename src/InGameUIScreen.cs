@@ -113,7 +113,7 @@ public class InGameUIScreen : MonoBehaviour
         {
             float levelTimeElapsed = player.GetLevelTimeElapsedInSeconds();
             System.TimeSpan ts = System.TimeSpan.FromSeconds(levelTimeElapsed);
-            LevelTimeText.text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
+            LevelTimeText.text = string.Format(GlobalConstants.LEVEL_TIME_FORMAT, ts.Minutes, ts.Seconds);
         }
 		
 		if (PlayerScoreText != null)
@@ -128,7 +128,7 @@ public class InGameUIScreen : MonoBehaviour
 	/// </summary>
 	public virtual void OnDoorInAnimationDone()
 	{
-		DoorsAnimator.SetTrigger("ScreenDoorExit");
+		DoorsAnimator.SetTrigger(GlobalConstants.DOORS_ANIMATION_EXIT_STATE);
 	}
 
 	/// <summary>

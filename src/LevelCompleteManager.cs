@@ -201,15 +201,15 @@ public class LevelCompleteManager : InGameUIScreen
         //He will be redirected to the Level selection menu.
         if (currentLevel == GameplaySceneIDs.Level05)
         {
-            // A value of 1 makes the selection screen open normally on the patient list.
-            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 1);
+            // TURNED_OFF makes the selection screen open normally on the patient list.
+            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, (int)ProfileManager.Configuration.TURNED_OFF);
             Application.LoadLevel((int)GameplaySceneIDs.LevelSelection);
         }
         else
         {
-            // A value of 2 makes LevelSelectionManager open the story of LastLevelPlayed + 1
+            // TURNED_ON makes LevelSelectionManager open the story of LastLevelPlayed + 1
             // directly, without the patient list.
-            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 2);
+            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, (int)ProfileManager.Configuration.TURNED_ON);
             Singleton<ProfileManager>.Instance.SetData(ProfileData.LastLevelPlayed, (int)currentLevel);
 
             Application.LoadLevel((int)GameplaySceneIDs.LevelSelection);
@@ -262,9 +262,9 @@ public class LevelCompleteManager : InGameUIScreen
                 if (i == 2)
                 {
                     ProfileData levelStar = Singleton<ProfileManager>.Instance.GetDataTypeOfLevelStarNoErrors(level);
-                    // A stored value of 2 marks a no-error run. Any other value gives the
+                    // A stored STAR_OBTAINED_VALUE marks a no-error run. Any other value gives the
                     // time-bonus sprite.
-                    if (Singleton<ProfileManager>.Instance.GetData(levelStar) == 2)
+                    if (Singleton<ProfileManager>.Instance.GetData(levelStar) == Player.STAR_OBTAINED_VALUE)
                     {
                         StarsImage[1].sprite = StarNoError;
                     }

@@ -137,7 +137,7 @@ public class LevelSelectionManager : UIScreen
         ToggleMusicButtons(Singleton<MusicManager>.Instance.IsMuted);
         ToggleSoundButtons(Singleton<SfxManager>.Instance.IsMuted);
 
-        GameObject backgroundMusic = GameObject.FindGameObjectWithTag("MenuMusic");
+        GameObject backgroundMusic = GameObject.FindGameObjectWithTag(GlobalConstants.MENU_MUSIC_TAG);
         if( backgroundMusic != null)
         {
             AudioSource source = backgroundMusic.GetComponent<AudioSource>();
@@ -150,7 +150,7 @@ public class LevelSelectionManager : UIScreen
         ConfigurePatientsData();
 
 
-        // MainMenu writes 1 and LevelCompleteManager writes 1 or 2. The code takes TURNED_ON as
+        // MainMenu writes TURNED_OFF and LevelCompleteManager TURNED_OFF or TURNED_ON, which is
         // the "go straight to the next patient" state.
         ProfileManager.Configuration comingFromLevel = (ProfileManager.Configuration)Singleton<ProfileManager>.Instance.GetData(ProfileData.ComingFromNextLevel);
 
@@ -163,7 +163,7 @@ public class LevelSelectionManager : UIScreen
             OnPressedPatient(nextLevel);
 
             // Acted on once: later visits open on the patient list.
-            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 1);
+            Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, (int)ProfileManager.Configuration.TURNED_OFF);
         }
     }
 
@@ -199,13 +199,13 @@ public class LevelSelectionManager : UIScreen
             {
                 if (j < starCount)
                 {
-                    // The second star shows as no-error only when its profile flag is 2, and as
-                    // time bonus otherwise. The third is always the time star.
+                    // The second star shows as no-error only when its flag is STAR_OBTAINED_VALUE,
+                    // and as time bonus otherwise. The third is always the time star.
                     if (j == 1)
                     {
                         ProfileData levelStar = Singleton<ProfileManager>.Instance.GetDataTypeOfLevelStarNoErrors(Patients[i].PatientLevel);
 
-                        if (Singleton<ProfileManager>.Instance.GetData(levelStar) == 2)
+                        if (Singleton<ProfileManager>.Instance.GetData(levelStar) == Player.STAR_OBTAINED_VALUE)
                         {
                             Patients[i].PatientStarsSprite[j].sprite = PatientsStarNoError;
                         }
@@ -317,7 +317,7 @@ public class LevelSelectionManager : UIScreen
             background.SetActive(false);
         }
 
-        DoorsAnimator.SetTrigger("ScreenDoorExit");
+        DoorsAnimator.SetTrigger(GlobalConstants.DOORS_ANIMATION_EXIT_STATE);
     }
 
     public void OnDoorOutAnimationDone()
@@ -368,7 +368,7 @@ public class LevelSelectionManager : UIScreen
         }
         else
         {
-            StoryPanel.StoryAnimator.SetTrigger("TutorialOut");
+            StoryPanel.StoryAnimator.SetTrigger(GlobalConstants.TUTORIAL_ANIMATION_OUT_STATE);
         }
 
     }

@@ -27,78 +27,78 @@ public class MainMenuManager : UIScreen {
 
         string deviceLanguageToString = string.Empty;
 
-        int defaultLanguageButtonIndex = 0;
+        int defaultLanguageID = 0;
 
         switch (deviceLanguage)
         {
             case SystemLanguage.English:
                 deviceLanguageToString = LanguageIDs.English.ToString();
-                defaultLanguageButtonIndex = 1;
+                defaultLanguageID = (int)LanguageIDs.English;
                 break;
 
             case SystemLanguage.Spanish:
                 deviceLanguageToString = LanguageIDs.Spanish.ToString();
-                defaultLanguageButtonIndex = 0;
+                defaultLanguageID = (int)LanguageIDs.Spanish;
                 break;
 
             case SystemLanguage.French:
                 deviceLanguageToString = LanguageIDs.French.ToString();
-                defaultLanguageButtonIndex = 3;
+                defaultLanguageID = (int)LanguageIDs.French;
                 break;
 
             case SystemLanguage.Italian:
                 deviceLanguageToString = LanguageIDs.Italian.ToString();
-                defaultLanguageButtonIndex = 4;
+                defaultLanguageID = (int)LanguageIDs.Italian;
                 break;
 
             case SystemLanguage.Portuguese:
                 deviceLanguageToString = LanguageIDs.Portuguese.ToString();
-                defaultLanguageButtonIndex = 5;
+                defaultLanguageID = (int)LanguageIDs.Portuguese;
                 break;
 
             case SystemLanguage.Chinese:
                 deviceLanguageToString = LanguageIDs.Chinese.ToString();
-                defaultLanguageButtonIndex = 6;
+                defaultLanguageID = (int)LanguageIDs.Chinese;
                 break;
 
             case SystemLanguage.German:
                 deviceLanguageToString = LanguageIDs.German.ToString();
-                defaultLanguageButtonIndex = 7;
+                defaultLanguageID = (int)LanguageIDs.German;
                 break;
 
             case SystemLanguage.Swedish:
                 deviceLanguageToString = LanguageIDs.Swedish.ToString();
-                defaultLanguageButtonIndex = 8;
+                defaultLanguageID = (int)LanguageIDs.Swedish;
                 break;
             case SystemLanguage.Polish:
                 deviceLanguageToString = LanguageIDs.Polish.ToString();
-                defaultLanguageButtonIndex = 9;
+                defaultLanguageID = (int)LanguageIDs.Polish;
                 break;
 
             case SystemLanguage.Turkish:
                 deviceLanguageToString = LanguageIDs.Turkish.ToString();
-                defaultLanguageButtonIndex = 10;
+                defaultLanguageID = (int)LanguageIDs.Turkish;
                 break;
 
             case SystemLanguage.Russian:
                 deviceLanguageToString = LanguageIDs.Russian.ToString();
-                defaultLanguageButtonIndex = 11;
+                defaultLanguageID = (int)LanguageIDs.Russian;
                 break;
 
             case SystemLanguage.Indonesian:
                 deviceLanguageToString = LanguageIDs.Indonesian.ToString();
-                defaultLanguageButtonIndex = 12;
+                defaultLanguageID = (int)LanguageIDs.Indonesian;
                 break;
 
             case SystemLanguage.Dutch:
                 deviceLanguageToString = LanguageIDs.Dutch.ToString();
-                defaultLanguageButtonIndex = 13;
+                defaultLanguageID = (int)LanguageIDs.Dutch;
                 break;
 
             //English as Default
             default:
                 deviceLanguageToString = LanguageIDs.English.ToString();
-                defaultLanguageButtonIndex = 1;
+                defaultLanguageID = (int)LanguageIDs.English;
                 break;
         }
 
@@ -109,14 +109,14 @@ public class MainMenuManager : UIScreen {
         if (storedLanguage != -1)
         {
             deviceLanguageToString = ((LanguageIDs)storedLanguage).ToString();
-            defaultLanguageButtonIndex = storedLanguage;
+            defaultLanguageID = storedLanguage;
         }
 
         // The name must match a language in the I2 sources, so it comes from the LanguageIDs enum
         // name.
         I2.Loc.LocalizationManager.CurrentLanguage = deviceLanguageToString;
 
-        UpdateLanguageInfo(defaultLanguageButtonIndex);
+        UpdateLanguageInfo(defaultLanguageID);
         #endregion
 
         #region Audio/Sound
@@ -129,7 +129,7 @@ public class MainMenuManager : UIScreen {
         // duplicated or restarted.
         foreach (Transform child in Singleton<MusicManager>.Instance.transform)
         {
-            if(child.tag == "MenuMusic")
+            if(child.tag == GlobalConstants.MENU_MUSIC_TAG)
             {
                 menuMusicActive = false;
                 backgroundMusic = child.GetComponent<AudioSource>();
@@ -150,7 +150,7 @@ public class MainMenuManager : UIScreen {
 
         // Clears any pending "go to next patient" state, so the selection screen opens on its
         // list.
-        Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, 1);
+        Singleton<ProfileManager>.Instance.SetData(ProfileData.ComingFromNextLevel, (int)ProfileManager.Configuration.TURNED_OFF);
 
     }
 

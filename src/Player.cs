@@ -8,7 +8,7 @@ public class Player : MonoBehaviour
 {
     const int                   MAX_ADRENALINE_CHANCES = 1;
     const int                   MAX_ERRORS_TO_GET_STAR = 3;
-    const int                   STAR_OBTAINED_VALUE = 2;
+    public const int            STAR_OBTAINED_VALUE = 2;
 
 
     public PauseManager         pauseManager;

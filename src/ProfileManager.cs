@@ -184,10 +184,10 @@ public class ProfileManager : Singleton<ProfileManager> {
     private void InitScoreInfo() {
         System.Array allLevelsInfo = System.Enum.GetValues(typeof(GameplaySceneIDs));
 
-        int scoreToStarIncrement = 1;
-        int starsIncrement = 6;
-        int starsNoErrorsIncrement = 18;
-        int starsTimeIncrement = 23;
+        int scoreToStarIncrement = (int)ProfileData.BestScoreLevel01;
+        int starsIncrement = (int)ProfileData.BestStarsLevel01;
+        int starsNoErrorsIncrement = (int)ProfileData.StarNoErrorsLevel01;
+        int starsTimeIncrement = (int)ProfileData.StarTimeLevel01;
 
         foreach (GameplaySceneIDs levelInfo in allLevelsInfo) {
             _scorePerLevelInfo.Add(levelInfo, (ProfileData)scoreToStarIncrement);

@@ -9,7 +9,7 @@ public class ScreenDoorOutBehaviour : StateMachineBehaviour
     {
         // Same scene check as the door-in behaviour: level selection first, else the in-game
         // screen.
-        GameObject levelSelection = GameObject.FindGameObjectWithTag("LevelSelectionManager");
+        GameObject levelSelection = GameObject.FindGameObjectWithTag(GlobalConstants.LEVELSELECTION_TAG);
         if (levelSelection != null)
         {
             levelSelection.GetComponent<LevelSelectionManager>().OnDoorOutAnimationDone();

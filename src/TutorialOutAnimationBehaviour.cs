@@ -8,7 +8,7 @@ public class TutorialOutAnimationBehaviour : StateMachineBehaviour
     /// </summary>
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        GameObject levelSelection = GameObject.FindGameObjectWithTag("LevelSelectionManager");
+        GameObject levelSelection = GameObject.FindGameObjectWithTag(GlobalConstants.LEVELSELECTION_TAG);
         if (levelSelection != null)
         {
             levelSelection.GetComponent<LevelSelectionManager>().OnTutorialOutDone();

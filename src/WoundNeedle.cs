@@ -93,7 +93,7 @@ public class WoundNeedle : Wound
 
         foreach (Transform trans in _cachedTransform)
         {
-            if (trans.tag == "Stitch")
+            if (trans.tag == Stitch.STITCH_TAG)
                 stitches.Add(trans);
         }
 
