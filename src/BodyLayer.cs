@@ -87,9 +87,9 @@ public class BodyLayer : MonoBehaviour
                     if (BodyLayerType == BodyLayerTypeId.InsideBody && !Singleton<AchievementManager>.Instance.IsAchievementCompleted(Achievements.HealOrgans))
                     {
                         /* Compute and store the progress of the achievement HealOrgans*/
-                        int totalhealedOrgans = Singleton<ProfileManager>.Instance.GetData(ProfileData.TotalHealedOrgans);
-                        totalhealedOrgans++;
-                        Singleton<ProfileManager>.Instance.SetData(ProfileData.TotalHealedOrgans, totalhealedOrgans);
+                        int totalHealedOrgans = Singleton<ProfileManager>.Instance.GetData(ProfileData.TotalHealedOrgans);
+                        totalHealedOrgans++;
+                        Singleton<ProfileManager>.Instance.SetData(ProfileData.TotalHealedOrgans, totalHealedOrgans);
                         Singleton<AchievementManager>.Instance.UpdateAchievement(Achievements.HealOrgans);
                     }
                 }
@@ -147,7 +147,7 @@ public class BodyLayer : MonoBehaviour
             // show once they are the last one.
             if(show && path.EnabledAfterAllPathsHealed && _scalpelPathsInLayer.Count > 1){ //do not loop out and enable the scapel paths that should show only after all the paths before are gone
                 
-            } else if (path != pathToSkip)
+            } else if (path.gameObject != pathToSkip)
             {
                 path.gameObject.SetActive(show);
             }
@@ -165,10 +165,10 @@ public class BodyLayer : MonoBehaviour
     public void UpdateWoundsInteractionState(Wound[] exceptTheseWounds, bool enableInteraction)
     {
         bool valid = true;
-        int exceptTheseWoundsLenght = exceptTheseWounds.Length;
+        int exceptTheseWoundsLength = exceptTheseWounds.Length;
 		foreach (Wound woundActive in _woundsActiveInLayer.Values)
         {
-			for(int i = 0; i < exceptTheseWoundsLenght; i++)
+			for(int i = 0; i < exceptTheseWoundsLength; i++)
             {
             	if (woundActive == exceptTheseWounds[i] || WoundPoolManager.Instance.IsFromActivePool(woundActive.gameObject))
                 {

@@ -164,7 +164,7 @@ public class Tool : MonoBehaviour
             CheckForDamage();
     }
 
-    protected virtual void UpdateHealWoundProgress(Wound wouldToHeal = null)
+    protected virtual void UpdateHealWoundProgress(Wound woundToHeal = null)
     {
         if (OnToolUsedOverWoundEvent != null)
             OnToolUsedOverWoundEvent();

@@ -6,7 +6,7 @@ using UnityEngine;
 public class ToolCottonBall : Tool 
 {
     public float   TimeUntilWoundHeals = 1.5f;
-    float   _timetoHealRemaining;
+    float   _timeToHealRemaining;
     Wound   _lastWoundHealed;
 
 
@@ -47,13 +47,13 @@ public class ToolCottonBall : Tool
         // wound.
         if (woundToHeal != _lastWoundHealed)
         {
-            _timetoHealRemaining = TimeUntilWoundHeals;
+            _timeToHealRemaining = TimeUntilWoundHeals;
             _lastWoundHealed = woundToHeal;
         }
 
-        _timetoHealRemaining -= Time.deltaTime;
+        _timeToHealRemaining -= Time.deltaTime;
 
-        if (_timetoHealRemaining <= 0)
+        if (_timeToHealRemaining <= 0)
         {
             // The cleaned collider is disabled so later raycasts cannot pick up the same part, and
             // the timer restarts for the next part.

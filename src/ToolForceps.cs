@@ -163,7 +163,7 @@ public class ToolForceps : Tool
 				// Passing null reaches the base progress update; the grab itself heals nothing
 				// until release.
 				UpdateHealWoundProgress(null);
-				OnWoundObjectSuccesfullyGrabbed(woundToTreat);
+				OnWoundObjectSuccessfullyGrabbed(woundToTreat);
 			}
 		}
 		else
@@ -204,7 +204,7 @@ public class ToolForceps : Tool
 		}
 	}
 
-	void OnWoundObjectSuccesfullyGrabbed(Wound wound)
+	void OnWoundObjectSuccessfullyGrabbed(Wound wound)
 	{
 		_woundBeingHealed = wound;
 
@@ -259,12 +259,12 @@ public class ToolForceps : Tool
 		StopTreatmentAction(treatmentFinished);
 	}
 
-	private void StopTreatmentAction(bool removalSuccesful)
+	private void StopTreatmentAction(bool removalSuccessful)
 	{
 		// Play an ending end before stoping the checking
 		// Extration: the object has been removed
 		// Placement: only for a visual effect (to not remove the object straight)
-		if(removalSuccesful || IsDoingExtraction())
+		if(removalSuccessful || IsDoingExtraction())
 		{
 			TrayAnimator.SetTrigger(_trayOutState);
 			GameLogic.onGameUpdate += WaitForTrayOutEnd;
@@ -272,7 +272,7 @@ public class ToolForceps : Tool
 		}
 
 		// Make tool available for another treatment
-		if(!removalSuccesful)
+		if(!removalSuccessful)
 		{
 			ResetObjectSelection();
 		}

@@ -9,7 +9,7 @@ public class ToolIce : Tool
 #region members
 	[HideInInspector]
 	public float TimeUntilWoundHeals = 1.5f;
-	private float _timetoHealRemaining = 0;
+	private float _timeToHealRemaining = 0;
 	private Wound _lastWoundHealed = null;
 #endregion
 
@@ -54,12 +54,12 @@ public class ToolIce : Tool
 		// Moving to another wound restarts the countdown from the full time.
 		if(woundToHeal != _lastWoundHealed)
 		{
-			_timetoHealRemaining = TimeUntilWoundHeals;
+			_timeToHealRemaining = TimeUntilWoundHeals;
 			_lastWoundHealed = woundToHeal;
 		}
 	
-		_timetoHealRemaining -= Time.deltaTime;
-		if(_timetoHealRemaining <= 0)
+		_timeToHealRemaining -= Time.deltaTime;
+		if(_timeToHealRemaining <= 0)
 		{
 			// Turning off the collider stops later raycasts from hitting the healed part again.
 			_lastHit.collider.enabled = false;

@@ -15,8 +15,8 @@ public class ToolScalpel : Tool
 	protected override void OnAwake()
 	{
 		// Getting layer masks
-		int scalpelPathLayerMask = LayerMask.NameToLayer("ScalpelPath");
-		_scalpelPathLayerMask = 1 << scalpelPathLayerMask;
+		int scalpelPathLayer = LayerMask.NameToLayer("ScalpelPath");
+		_scalpelPathLayerMask = 1 << scalpelPathLayer;
 	}
 
 	void OnDisable()

@@ -25,9 +25,9 @@ public class WoundIce : Wound
 			// Counts bruises only, not burns. The counter stops once the achievement is complete.
 			if(woundType == WoundTypeId.Bruise && !Singleton<AchievementManager>.Instance.IsAchievementCompleted(Achievements.HealBruises)){
 				/* Compute the progress and set the achievement healbruises*/
-				int totalhealedBruises = Singleton<ProfileManager>.Instance.GetData(ProfileData.TotalHealedBruises);
-				totalhealedBruises ++;
-				Singleton<ProfileManager>.Instance.SetData(ProfileData.TotalHealedBruises, totalhealedBruises);
+				int totalHealedBruises = Singleton<ProfileManager>.Instance.GetData(ProfileData.TotalHealedBruises);
+				totalHealedBruises ++;
+				Singleton<ProfileManager>.Instance.SetData(ProfileData.TotalHealedBruises, totalHealedBruises);
 				Singleton<AchievementManager>.Instance.UpdateAchievement(Achievements.HealBruises);
 			}
         }

@@ -84,7 +84,7 @@ public class WoundOrganTransplant : Wound
             TransplantCollider.enabled = true;
             // Nudges the sick organ by 0.15 right and 0.1 down as a visual cue that it has come
             // loose.
-            SickOrganContainer.transform.position = new Vector3(SickOrganContainer.transform.position.x + 0.15f, SickOrganContainer.transform.position.y + -0.1f, SickOrganContainer.transform.position.z);
+            SickOrganContainer.transform.position = new Vector3(SickOrganContainer.transform.position.x + 0.15f, SickOrganContainer.transform.position.y - 0.1f, SickOrganContainer.transform.position.z);
 
             if(OnSickOrganCanBeRemovedEvent != null)
                 OnSickOrganCanBeRemovedEvent();

@@ -134,10 +134,10 @@ public class WoundStitchPoolManager : MonoBehaviour {
     public void store(GameObject go) {
         go.SetActive(false);
 
-        Stitch wound = go.GetComponent<Stitch>();
+        Stitch stitch = go.GetComponent<Stitch>();
 
         activePool.Remove(go);
-        poolDict[wound.stitchType].Add(go);
+        poolDict[stitch.stitchType].Add(go);
         // root has to be assigned before anything is stored or reset.
         go.transform.parent = root.transform;
     }
@@ -173,12 +173,12 @@ public class WoundStitchPoolManager : MonoBehaviour {
             }
             GameObject go = activePool[i];
 
-            Stitch wound = go.GetComponent<Stitch>();
-            if (wound != null) {
+            Stitch stitch = go.GetComponent<Stitch>();
+            if (stitch != null) {
                 go.SetActive(false);
 
                 activePool.Remove(go);
-                poolDict[wound.stitchType].Add(go);
+                poolDict[stitch.stitchType].Add(go);
 
                 go.transform.parent = root.transform;
             }
