@@ -375,47 +375,45 @@ public class TutorialManager : MonoBehaviour
             }
         }
 
+		//any kind of step may have subscribed its finish condition in ShowNextTutorial
+		if (_currentTutorial.ShowWhenThisWoundIsEnabled != null)
+		{
+			_currentTutorial.ShowWhenThisWoundIsEnabled.OnWoundEnabled -= ShowNextTutorial;
+		}
+		if (_currentTutorial.ShowWhenOrganCanBeRemoved != null)
+		{
+			_currentTutorial.ShowWhenOrganCanBeRemoved.OnSickOrganCanBeRemovedEvent -= ShowNextTutorial;
+			//only used when we have place, after we remove from one area
+		}
+		if (_currentTutorial.FinishWhenOrganCanBePlaced != null)
+		{
+			_currentTutorial.FinishWhenOrganCanBePlaced.OnHealthyOrganCanBePlacedEvent -= OnTutorialCompleted;
+		}
+
+		Singleton<BodyMapManager>.Instance.CurrentBodyPart.OnBodyLayerHealed -= OnTutorialCompleted;
+
+		if (_currentTutorial.FinishWhenThisWoundIsEnabled != null)
+		{
+			_currentTutorial.FinishWhenThisWoundIsEnabled.OnWoundEnabled -= OnTutorialCompleted;
+		}
+		if (_currentTutorial.FinishAfterToolChange)
+		{
+			//we have been waiting for the tool change after finishing tutorial
+			Singleton<ToolManager>.Instance.OnToolSelected -= OnTutorialCompleted;
+		}
+		if (_currentTutorial.FinishWhenThisToolHeals != ToolType.ToolMAX)
+		{
+			Singleton<ToolManager>.Instance.GetToolFromType(_currentTutorial.FinishWhenThisToolHeals).OnTreatmentFinishedEvent -= OnTutorialCompleted;
+		}
+
+        if (_currentTutorial.FinishWhenThisToolIsUsed != ToolType.ToolMAX)
         {
-			//any kind of step may have subscribed its finish condition in ShowNextTutorial
-			if (_currentTutorial.ShowWhenThisWoundIsEnabled != null)
-			{
-				_currentTutorial.ShowWhenThisWoundIsEnabled.OnWoundEnabled -= ShowNextTutorial;
-			}
-			if (_currentTutorial.ShowWhenOrganCanBeRemoved != null)
-			{
-				_currentTutorial.ShowWhenOrganCanBeRemoved.OnSickOrganCanBeRemovedEvent -= ShowNextTutorial;
-				//only used when we have place, after we remove from one area
-			}
-			if (_currentTutorial.FinishWhenOrganCanBePlaced != null)
-			{
-				_currentTutorial.FinishWhenOrganCanBePlaced.OnHealthyOrganCanBePlacedEvent -= OnTutorialCompleted;
-			}
+            Singleton<ToolManager>.Instance.GetToolFromType(_currentTutorial.FinishWhenThisToolIsUsed).OnToolUsedOverWoundEvent -= OnTutorialCompleted;
+        }
 
-			Singleton<BodyMapManager>.Instance.CurrentBodyPart.OnBodyLayerHealed -= OnTutorialCompleted;
-
-			if (_currentTutorial.FinishWhenThisWoundIsEnabled != null)
-			{
-				_currentTutorial.FinishWhenThisWoundIsEnabled.OnWoundEnabled -= OnTutorialCompleted;
-			}
-			if (_currentTutorial.FinishAfterToolChange)
-			{
-				//we have been waiting for the tool change after finishing tutorial
-				Singleton<ToolManager>.Instance.OnToolSelected -= OnTutorialCompleted;
-			}
-			if (_currentTutorial.FinishWhenThisToolHeals != ToolType.ToolMAX)
-			{
-				Singleton<ToolManager>.Instance.GetToolFromType(_currentTutorial.FinishWhenThisToolHeals).OnTreatmentFinishedEvent -= OnTutorialCompleted;
-			}
-
-            if (_currentTutorial.FinishWhenThisToolIsUsed != ToolType.ToolMAX)
-            {
-                Singleton<ToolManager>.Instance.GetToolFromType(_currentTutorial.FinishWhenThisToolIsUsed).OnToolUsedOverWoundEvent -= OnTutorialCompleted;
-            }
-
-            if (_currentTutorial.FinishOnTrayShown)
-            {
-                Singleton<ToolManager>.Instance.OnTrayShownEvent -= OnTutorialCompleted;
-            }
+        if (_currentTutorial.FinishOnTrayShown)
+        {
+            Singleton<ToolManager>.Instance.OnTrayShownEvent -= OnTutorialCompleted;
         }
     }
 
