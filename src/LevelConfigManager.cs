@@ -91,7 +91,7 @@ public class LevelConfigManager : Singleton<LevelConfigManager>
 
     public bool IsToolAvailableInLevel(ToolType tool)
     {
-        for (int i = AvailableTools.Count, currTool = 0; currTool < i; currTool++)
+        for (int currTool = 0; currTool < AvailableTools.Count; currTool++)
         {
             if (tool == AvailableTools[currTool])
             {

@@ -60,13 +60,13 @@ public class WoundLaser : Wound
                 stitchesToStore.Add(child.gameObject);
             }
         }
-        for (int i = stitchesToStore.Count, j = 0; j < i; j++)
+        for (int i = 0; i < stitchesToStore.Count; i++)
         {
             // The position and rotation are reset so a reused stitch does not keep this wound's
             // pose.
-            stitchesToStore[j].transform.position = Vector3.zero;
-            stitchesToStore[j].transform.rotation = Quaternion.identity;
-            WoundStitchPoolManager.Instance.store(stitchesToStore[j]);
+            stitchesToStore[i].transform.position = Vector3.zero;
+            stitchesToStore[i].transform.rotation = Quaternion.identity;
+            WoundStitchPoolManager.Instance.store(stitchesToStore[i]);
         }
     }
 }
